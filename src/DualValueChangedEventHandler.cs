@@ -1,0 +1,6 @@
+namespace DraleRen.Forms;
+
+/// <summary>Event handler used when a value changes.</summary>
+/// <param name="sender">Sender.</param>
+/// <param name="e">Event args.</param>
+public delegate void DualValueChangedEventHandler(object sender, DualValueChangedEventArgs e);
