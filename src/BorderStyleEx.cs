@@ -13,5 +13,7 @@ public enum BorderStyleEx {
    /// <summary>Custom border.</summary>
    Custom,
    /// <summary>No border.</summary>
-   None
+   None,
+   /// <summary>Raised border; a flag combined with <c>Fixed3D</c>.</summary>
+   Raised = 8
 }

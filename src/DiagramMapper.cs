@@ -305,6 +305,42 @@ namespace DraleRen.Forms
 
 			Invalidate();
 		}
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			if(lastNodeHit != null)
+			{
+				// A press on the node under the mouse is reported first; unless a handler cancels,
+				// the node is selected and its children shown or hidden.
+				NodeClickEventArgs args = new NodeClickEventArgs();
+				args.node = lastNodeHit;
+				args.clicks = e.Clicks;
+				args.button = e.Button;
+				OnNodeClick(args);
+
+				if(!args.cancel)
+				{
+					lastNodeSel = args.node;
+					if(args.node.Children.Count > 0)
+					{
+						if(args.node.IsExpanded)
+							args.node.Collapse();
+						else
+							args.node.Expand();
+						AutoArrange(false);
+					}
+				}
+			}
+			else
+			{
+				// A press on empty space starts panning from the current scroll position.
+				panMode = true;
+				panPoint = new Point(e.X, e.Y);
+				panScroll = new Point(hscr.Value, vscr.Value);
+			}
+
+			base.OnMouseDown (e);
+			Invalidate();
+		}
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
 			panMode = false;
@@ -512,6 +548,7 @@ namespace DraleRen.Forms
 			if(bgGrad)
 			{
 				LinearGradientBrush backBrush = new LinearGradientBrush(r, ColorTools.CalculateColor(BackColor, Color.White, 192), ColorTools.CalculateColor(BackColor, Color.Black, 192), LinearGradientMode.ForwardDiagonal);
+				g.FillRectangle(backBrush, r);
 			}
 			else // normal, solid bg
 			{

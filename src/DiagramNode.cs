@@ -453,6 +453,22 @@ namespace DraleRen.Forms
 			Collapse ();
 		}
 
+		///<summary>
+		/// The rectangle this node takes, centred on Position, at its own Size.
+		///</summary>
+		public Rectangle GetRect () {
+			return GetRect (size.Width, size.Height);
+		}
+
+		///<summary>
+		/// The rectangle of a width x height node centred on Position, as the mapper draws it.
+		///</summary>
+		public Rectangle GetRect (int width, int height) {
+			if (cacheRect == Rectangle.Empty || cacheRect.Size != new Size (width, height))
+				cacheRect = new Rectangle (pos.X - width / 2, pos.Y - height / 2, width, height);
+			return cacheRect;
+		}
+
 		internal Rectangle GetTranRect () {
 			// Rectangle.Empty marks a value not yet computed. The GetRect result is kept from the
 			// first call on.

@@ -14,7 +14,6 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 
-using DraleRen.IO;
 using DraleRen.Collections;
 using DraleRen.Forms.Helpers;
 
@@ -680,7 +679,13 @@ namespace DraleRen.Forms
 		}
 
 		/* *** Clear Method *** */
-		public void Clear() { }
+		public void Clear()
+		{
+			// Empties both collections as ListView.Clear does; their events lay the view out again.
+			m_items.Clear();
+			while(m_columns.Count > 0)
+				m_columns.RemoveAt(m_columns.Count - 1);
+		}
 
 		/* *** Reconfigure Method *** */
 		public void Reconfigure(bool setScroll)
@@ -704,6 +709,7 @@ namespace DraleRen.Forms
 		public void Group(int col)
 		{
 			// flag whether to generate group or not
+			m_groups.Clear();
 			if(col == -1)
 				m_enableGroups = false;
 			else
@@ -720,7 +726,7 @@ namespace DraleRen.Forms
 					if(col == 0)
 						colHead = li.Text;
 					else
-						colHead = li.SubItems[col-1].Value.ToString();
+						colHead = li.SubItems[col].Value.ToString();
 
 					groupItems = (ArrayList)m_groups[colHead];
 					if(groupItems == null)
@@ -731,6 +737,7 @@ namespace DraleRen.Forms
 					groupItems.Add(m_itemIndex[i]);
 				}
 			}
+			Invalidate();
 		}
 
 		/* *** BeginUpdateInternal Method *** */
@@ -773,6 +780,23 @@ namespace DraleRen.Forms
 			// request the arrow keys and characters on the dialog code query
 			if(m.Msg == 0x87)
 				m.Result = new IntPtr(0x81 | m.Result.ToInt32());
+		}
+
+		/* *** IsInputKey Method *** */
+		protected override bool IsInputKey(Keys keyData)
+		{
+			// The same request for the arrow keys, where no WM_GETDLGCODE query is sent (Mono).
+			Keys key = keyData & Keys.KeyCode;
+			if(key == Keys.Up || key == Keys.Down || key == Keys.Left || key == Keys.Right)
+				return true;
+			return base.IsInputKey(keyData);
+		}
+
+		/* *** OnResize Method *** */
+		protected override void OnResize(EventArgs e)
+		{
+			base.OnResize(e);
+			InternalRedraw();
 		}
 
 		/* *** OnPaint Method *** */
@@ -974,6 +998,8 @@ namespace DraleRen.Forms
 						m_rowSelecting = true;
 						m_rowPressed = m_rowHover;
 						invalidate = true;
+						if(e.Clicks == 2)
+							OnItemActivate(EventArgs.Empty);
 					}
 				}
 				else if(e.Button == MouseButtons.Right)
@@ -1039,6 +1065,8 @@ namespace DraleRen.Forms
 
 					ReSort();
 				}
+				if(!m_colSizing && !m_colMoving)
+					OnColumnClick(new ColumnClickEventArgs(m_columnIndex[m_colPressed]));
 				m_colPressed = -1;
 				Invalidate();
 			}
@@ -1523,6 +1551,24 @@ namespace DraleRen.Forms
 		{
 			if(m_groups.Count > 0)
 			{
+				// Each group is a heading row with its value, then its items in display order.
+				int y = r.Top - m_vscroll.Value;
+				foreach(DictionaryEntry group in m_groups)
+				{
+					ArrayList groupItems = (ArrayList)group.Value;
+					Rectangle hr = new Rectangle(r.Left - m_hscroll.Value, y, m_allColsWidth, m_rowHeight);
+					g.SetClip(r);
+					g.FillRectangle(new SolidBrush(Color.FromArgb(m_headerBlend, SystemColors.Control)), hr);
+					g.DrawLine(SystemPens.ControlDark, hr.Left, hr.Bottom - 1, hr.Right, hr.Bottom - 1);
+					RenderAlignedText(g, new Rectangle(hr.Left + 2, y, hr.Width - 4, m_rowHeight)
+						, group.Key + " (" + groupItems.Count + ")", SystemColors.ControlText, ItemAlignment.Left);
+					y += m_rowHeight;
+					foreach(int item in groupItems)
+					{
+						DrawItem(g, new Rectangle(hr.Left, y, m_allColsWidth, m_rowHeight), Array.IndexOf(m_itemIndex, item));
+						y += m_rowHeight;
+					}
+				}
 			}
 		}
 
@@ -2086,6 +2132,32 @@ namespace DraleRen.Forms
 			}
 		}
 
+		/* *** RebuildColumnConfig Method *** */
+		private void RebuildColumnConfig()
+		{
+			// Column rectangles are in unscrolled client coordinates, one per display position;
+			// a hidden column gets Rectangle.Empty. The sizing grip straddles each right edge.
+			Rectangle c = this.ClientRectangle;
+			m_colRects = new Rectangle[m_columnIndex.Length];
+			m_colSizeRects = new Rectangle[m_columnIndex.Length];
+			int x = c.Left + m_bdrSzX;
+			for(int i=0; i<m_columnIndex.Length; i++)
+			{
+				ExtendedListColumn col = m_columns[m_columnIndex[i]];
+				if(col.Visible)
+				{
+					m_colRects[i] = new Rectangle(x, c.Top + m_bdrSzY, col.Width, m_headHeight);
+					m_colSizeRects[i] = new Rectangle(x + col.Width - 3, c.Top + m_bdrSzY, 6, m_headHeight);
+					x += col.Width;
+				}
+			}
+			m_allColsWidth = x - c.Left - m_bdrSzX;
+			m_colsRect = new Rectangle(c.Left + m_bdrSzX, c.Top + m_bdrSzY, c.Width - m_bdrSzX*2, m_headHeight);
+			m_rowsRect = Rectangle.FromLTRB(c.Left + m_bdrSzX, m_colsRect.Bottom
+				, c.Right - m_bdrSzX - (m_vscroll.Visible ? m_vscroll.Width : 0)
+				, c.Bottom - m_bdrSzY - (m_hscroll.Visible ? m_hscroll.Height : 0));
+		}
+
 		/* *** IsSelectedItem Method *** */
 		private bool IsSelectedItem(int index)
 		{
@@ -2257,10 +2329,8 @@ namespace DraleRen.Forms
 				ListQuickSort lcmp = new ListQuickSort();
 				lcmp.SortColumn = m_sortCol;
 				lcmp.SortOrder = m_sortOrder;
-				// m_sortCol is already a real column index, while m_columnIndex maps display
-				// positions. This lookup therefore reads the SortStyle of whatever column
-				// currently sits at display position m_sortCol.
-				lcmp.SortStyle = m_columns[m_columnIndex[m_sortCol]].SortStyle;
+				// m_sortCol is already a real column index, so it reads that column's SortStyle.
+				lcmp.SortStyle = m_columns[m_sortCol].SortStyle;
 				lcmp.Sort(m_itemIndex, tmpval);
 			}
 
@@ -2304,14 +2374,7 @@ namespace DraleRen.Forms
 				m_allRowsHeight = m_rowHeight * m_items.Count;
 
 				// search for the index in the index array to remove it
-				int remIdx = Array.BinarySearch(m_itemIndex, e.Index);
-				// Assumes m_columnIndex is in ascending order, because BinarySearch gives a
-				// meaningless position on unsorted input. After columns have been dragged into a
-				// new order, that order no longer holds.
-				int[] newIndex = new int[m_items.Count];
-				Array.Copy(m_itemIndex, 0, newIndex, 0, remIdx);
-				Array.Copy(m_itemIndex, remIdx + 1, newIndex, remIdx, m_itemIndex.Length - remIdx - 1);
-				m_itemIndex = newIndex;
+				m_itemIndex = RemoveIndex(m_itemIndex, e.Index);
 
 				AdjustScrollbars();
 				Invalidate();
@@ -2343,15 +2406,26 @@ namespace DraleRen.Forms
 		private void colCol_AfterRemove(object sender, IndexEventArgs e)
 		{
 			// search for the index in the index array to remove it
-			int remIdx = Array.BinarySearch(m_columnIndex, e.Index);
-			int[] newIndex = new int[m_columns.Count];
-			Array.Copy(m_columnIndex, 0, newIndex, 0, remIdx);
-			Array.Copy(m_columnIndex, remIdx + 1, newIndex, remIdx, m_columnIndex.Length - remIdx - 1);
-			m_columnIndex = newIndex;
+			m_columnIndex = RemoveIndex(m_columnIndex, e.Index);
 
 			RebuildColumnConfig();
 			AdjustScrollbars();
 			Invalidate();
+		}
+
+		/* *** RemoveIndex *** */
+		private static int[] RemoveIndex(int[] map, int removed)
+		{
+			// The map may be in any order after a sort or a column move, so the entry is searched
+			// for; the indexes above the removed one move down by one.
+			int remIdx = Array.IndexOf(map, removed);
+			int[] newIndex = new int[map.Length - 1];
+			Array.Copy(map, 0, newIndex, 0, remIdx);
+			Array.Copy(map, remIdx + 1, newIndex, remIdx, map.Length - remIdx - 1);
+			for(int i=0; i<newIndex.Length; i++)
+				if(newIndex[i] > removed)
+					newIndex[i]--;
+			return newIndex;
 		}
 
 		/* *** m_hscroll_ValueChanged *** */
@@ -2381,6 +2455,7 @@ namespace DraleRen.Forms
 			// list.
 			m_rowSel = new int[0];
 			m_itemIndex = new int[0];
+			m_itemChg = true;
 			EndUpdateInternal(false);
 		}
 		#endregion

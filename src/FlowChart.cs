@@ -299,6 +299,10 @@ namespace DraleRen.Forms
 				m_hitEntry = null;
 				m_hitConn = null;
 
+				// The end connection is only set while a link is being dragged and the cursor is
+				// over a connection box. Otherwise the preview line follows the cursor.
+				m_endConn = null;
+
 				// Manual-Level Hit Test
 				for(int i = 0; i < m_renderedNodes.Count; i++)
 				{
@@ -320,11 +324,6 @@ namespace DraleRen.Forms
 								break;
 							}
 						}
-
-						// The end connection is only set while a link is being dragged and the
-						// cursor is over a connection box. Otherwise the preview line follows the
-						// cursor.
-						m_endConn = null;
 
 						// see if we're on connections
 						for(int i2 = 0; i2 < r.Connections.Count; i2++)
@@ -415,8 +414,10 @@ namespace DraleRen.Forms
 
 			if(m_newLinkMode)
 			{
-				// No link is created when the button is released. The drag only draws a preview,
-				// and the start and end are cleared here.
+				// Released over another connection, the drag links the start connection to it;
+				// the start and end are then cleared.
+				if(m_startConn != null && m_endConn != null && m_endConn != m_startConn)
+					m_startConn.Links.Add(new FlowChartConnectionLink(m_endConn));
 				m_endConn = m_startConn = null;
 				m_newLinkMode = false;
 			}
@@ -1115,7 +1116,7 @@ namespace DraleRen.Forms
 				conn.Text,
 				conn.Font,
 				new SolidBrush(conn.ForeColor),
-				RectangleF.FromLTRB(r.Left + r.Width / 2 - w / 2,r.Top + r.Height / 2 - h / 2,r.Left + r.Width / 2 + w / 2,r.Top + r.Height / 2 + h / 2),
+				RectangleF.FromLTRB(r.Left + r.Width / 2 - w / 2f,r.Top + r.Height / 2 - h / 2f,r.Left + r.Width / 2 + w / 2f,r.Top + r.Height / 2 + h / 2f),
 				sf);
 		}
 
@@ -1347,8 +1348,8 @@ namespace DraleRen.Forms
 
 		#region Event Handlers
 		/// <summary>
-		/// Z-order holds indices into Nodes. If a node is removed from the middle, the stored
-		/// indices above it are no longer adjusted.
+		/// Z-order holds indices into Nodes, so when a node is removed the stored indices above
+		/// it move down by one.
 		/// </summary>
 		private void m_nodes_NodeAdded(object sender,FlowChartNodeEventArgs e)
 		{
@@ -1357,7 +1358,11 @@ namespace DraleRen.Forms
 
 		private void m_nodes_NodeRemoved(object sender,FlowChartNodeEventArgs e)
 		{
-			m_zorder.Remove(m_nodes.IndexOf(e.Node));
+			int index = m_nodes.IndexOf(e.Node);
+			m_zorder.Remove(index);
+			for(int i = 0; i < m_zorder.Count; i++)
+				if(m_zorder[i] > index)
+					m_zorder[i]--;
 		}
 		#endregion
 	}

@@ -143,6 +143,39 @@ namespace DraleRen.Forms
 
 		#endregion
 
+		#region Internal Methods
+
+		/// <summary>
+		/// Puts the touch point in the middle of the owner node's side, on the outline as the
+		/// chart draws it (15 pixels past NodeSize on the right and bottom).
+		/// </summary>
+		internal void SetTouch()
+		{
+			RectangleF r = new RectangleF(owner.NodeLocation, owner.NodeSize);
+			r.Width += 15;
+			r.Height += 15;
+
+			switch (m_side)
+			{
+				case FlowChartNodeSide.Top:
+					m_touchPoint = new PointF(r.Left + r.Width / 2, r.Top);
+					break;
+				case FlowChartNodeSide.Bottom:
+					m_touchPoint = new PointF(r.Left + r.Width / 2, r.Bottom);
+					break;
+				case FlowChartNodeSide.Left:
+					m_touchPoint = new PointF(r.Left, r.Top + r.Height / 2);
+					break;
+				case FlowChartNodeSide.Right:
+					m_touchPoint = new PointF(r.Right, r.Top + r.Height / 2);
+					break;
+			}
+
+			OnTouchPointChanged();
+		}
+
+		#endregion
+
 		#region Events
 
 		internal event FlowChartNodeConnectionEventHandler TouchPointChanged;

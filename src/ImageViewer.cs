@@ -67,6 +67,14 @@ namespace DraleRen.Forms
 		public Bitmap Image
 		{
 			get { return image; }
+			set
+			{
+				image=value;
+				imageSize=(image!=null)?image.Size:Size.Empty;
+				// OnResize lays out the scroll bars again for the new size.
+				this.OnResize(EventArgs.Empty);
+				this.Invalidate();
+			}
 		}
 
 		public float Zoom
@@ -152,6 +160,43 @@ namespace DraleRen.Forms
 			r=ClientRectangle;
 			this.DrawBorder(g,r);
 			base.OnPaint (e);
+		}
+
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			// A press inside the overlay starts moving it; anywhere else starts drawing a new one.
+			if(image!=null && showOverlays && e.Button==MouseButtons.Left)
+			{
+				if(curOverlayRect.Contains(e.Location))
+				{
+					moveOverlay=true;
+					ptLastLoc=e.Location;
+				}
+				else
+				{
+					drawOverlay=true;
+					ptOvrStart=ptOvrEnd=e.Location;
+				}
+			}
+			base.OnMouseDown(e);
+		}
+
+		protected override void OnMouseMove(MouseEventArgs e)
+		{
+			if(drawOverlay)
+			{
+				ptOvrEnd=e.Location;
+				curOverlayRect=Rectangle.FromLTRB(Math.Min(ptOvrStart.X,ptOvrEnd.X),Math.Min(ptOvrStart.Y,ptOvrEnd.Y),
+					Math.Max(ptOvrStart.X,ptOvrEnd.X),Math.Max(ptOvrStart.Y,ptOvrEnd.Y));
+				this.Invalidate();
+			}
+			else if(moveOverlay)
+			{
+				curOverlayRect.Offset(e.X-ptLastLoc.X,e.Y-ptLastLoc.Y);
+				ptLastLoc=e.Location;
+				this.Invalidate();
+			}
+			base.OnMouseMove(e);
 		}
 
 		protected override void OnMouseUp(MouseEventArgs e)

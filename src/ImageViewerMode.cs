@@ -9,5 +9,19 @@ public enum ImageViewerMode : short {
    /// <summary>Blue Channel.</summary>
    BlueChannel = 4,
    /// <summary>Alpha channel.</summary>
-   AlphaChannel = 8
+   AlphaChannel = 8,
+   /// <summary>All colour channels.</summary>
+   ColorChannels = RedChannel | GreenChannel | BlueChannel,
+   /// <summary>The image as it is, over a checkerboard.</summary>
+   Checkerboard = 16
+}
+
+/// <summary>Colour channel flags, matching the channel values of <c>ImageViewerMode</c>.</summary>
+public enum RGB : byte {
+   /// <summary>Red.</summary>
+   Red = 1,
+   /// <summary>Green.</summary>
+   Green = 2,
+   /// <summary>Blue.</summary>
+   Blue = 4
 }

@@ -6,7 +6,15 @@ namespace DraleRen.Forms
 {
 	public class MultiProgressBar : SimpleProgressBar
 	{
-		private MiltiProgressCollection bars;
+		private MiltiProgressCollection bars = new MiltiProgressCollection();
+
+		/// <summary>
+		/// The coloured segments drawn over the bar.
+		/// </summary>
+		public MiltiProgressCollection Bars
+		{
+			get { return bars; }
+		}
 
 		protected override void OnPaint(PaintEventArgs e)
 		{

@@ -37,6 +37,15 @@ namespace DraleRen.Forms
 			}
 		}
 
+		/// <summary>
+		/// The colours shown, one tile each.
+		/// </summary>
+		public Color[] Palette
+		{
+			get { return palette; }
+			set { palette = value; Invalidate(); }
+		}
+
 		public Int32 TileSize
 		{
 			get { return tileSize; }
@@ -191,22 +200,50 @@ namespace DraleRen.Forms
 		{
 			bdrWid = 3;
 
-			Int32 x;
-
-			for(x=1;x<tileWidth;x++)
-			{
-			}
-
+			// a sunken tile is shaded on its top and left edges and lit on its bottom and right
+			DrawBevels(g, r, Color.Gray, Color.White, large);
 		}
 
 		private void DrawRaised(Graphics g, Rectangle r, Boolean large)
 		{
 			bdrWid = 3;
 
-			Int32 x;
+			DrawBevels(g, r, Color.White, Color.Gray, large);
+		}
+
+		/// <summary>
+		/// Draws the lines between tiles: in each gap the bottom or right edge of the tile before
+		/// and the top or left edge of the tile after; large bevels also fill the middle of the
+		/// gap with the bottom and right colour.
+		/// </summary>
+		private void DrawBevels(Graphics g, Rectangle r, Color topLeft, Color bottomRight, Boolean large)
+		{
+			Pen tlPen = new Pen(new SolidBrush(topLeft), 1F);
+			Pen brPen = new Pen(new SolidBrush(bottomRight), 1F);
+
+			Int32 x, y, z;
 
 			for(x=1;x<tileWidth;x++)
 			{
+				// z is the column just left of tile x
+				z = (tileSize * x) + (x * bdrWid) + 1;
+
+				g.DrawLine(brPen, z - 2, r.Top + 2, z - 2, r.Top + r.Height - 2);
+				if(large)
+					g.DrawLine(brPen, z - 1, r.Top + 2, z - 1, r.Top + r.Height - 2);
+				g.DrawLine(tlPen, z, r.Top + 2, z, r.Top + r.Height - 2);
+			}
+
+			Int32 rows = (Int32)Math.Ceiling((Double)palette.Length / (Double)tileWidth);
+
+			for(y=1;y<rows;y++)
+			{
+				z = (tileSize * y) + (y * bdrWid) + 1;
+
+				g.DrawLine(brPen, r.Left + 2, z - 2, r.Left + r.Width - 2, z - 2);
+				if(large)
+					g.DrawLine(brPen, r.Left + 2, z - 1, r.Left + r.Width - 2, z - 1);
+				g.DrawLine(tlPen, r.Left + 2, z, r.Left + r.Width - 2, z);
 			}
 		}
 

@@ -57,6 +57,16 @@ namespace DraleRen.Forms {
          this.Construct(Text, ToolTipText, Icon);
       }
       
+      private void Construct(String Text, String ToolTipText, Icon Icon) {
+         text = Text;
+         tooltiptext = ToolTipText;
+         icon = Icon;
+         siblings = new RelationalItemCollection();
+         children = new RelationalItemCollection();
+         // An item added to Children gets this item as its parent.
+         children.ItemAdded += new ItemUpdateEventHandler(OnItemAdded);
+      }
+
       private void OnItemAdded(ItemUpdateEventArgs e) {
          // This writes the field rather than the Parent property, so it neither removes the item
          // from a previous parent's list nor calls Children.Add again.

@@ -399,6 +399,15 @@ namespace DraleRen.Forms.ListViews
 				m.Result = new IntPtr(unchecked(0x1 | 0x80 | (int) m.Result));
 		}
 
+		protected override bool IsInputKey(Keys keyData)
+		{
+			// The same request for the arrow keys, where no WM_GETDLGCODE query is sent (Mono).
+			Keys key = keyData & Keys.KeyCode;
+			if ( key == Keys.Up || key == Keys.Down || key == Keys.Left || key == Keys.Right )
+				return true;
+			return base.IsInputKey(keyData);
+		}
+
 		//***
 		// Overriden events
 		//*
@@ -586,6 +595,7 @@ namespace DraleRen.Forms.ListViews
                     CompleteEdit();
                 lastPressed = lastSelected = lastCell;
 				OnRowSelectionChanged( lastRow );
+				OnCellSelectionChanged( lastCell );
 			}
 
 			if ( lastRowExpander != null && lastRowExpander.row != null )
@@ -947,8 +957,8 @@ namespace DraleRen.Forms.ListViews
 		}
 
 		/// <summary>
-		/// The edit box is not shown here; DrawRowLevel places and shows it when it paints the cell
-		/// whose IsEditing is set, so a repaint has to follow.
+		/// The edit box is shown here only so that it can take the focus; DrawRowLevel places it
+		/// when it paints the cell whose IsEditing is set, so a repaint has to follow.
 		/// </summary>
 		private void StartEdit()
 		{
@@ -956,6 +966,7 @@ namespace DraleRen.Forms.ListViews
 			{
 				lastEditText = lastPressed.Text;
 				lastPressed.StartEdit();
+				txtEdit.Visible = lastPressed.IsEditing;
 				txtEdit.Text = lastEditText;
 				// Set before Select, because moving focus into the text box raises this control's
 				// OnLostFocus, which would otherwise commit the edit at once.
@@ -1114,6 +1125,30 @@ namespace DraleRen.Forms.ListViews
 
 				g.ResetClip();
 			}
+		}
+
+		/// <summary>
+		/// Draws a row's +/- box in the expander column, level with the row that ends at rowBottom,
+		/// and records it in rowExpanders so a click on it expands or collapses the row.
+		/// </summary>
+		protected void DrawSign( Graphics g, Rectangle r, Rectangle expanderColumn, int rowBottom, bool expanded, DataListRow row )
+		{
+			Rectangle box = new Rectangle( expanderColumn.Left + ( expanderColumn.Width - 9 ) / 2, rowBottom - ( rowHeight + 9 ) / 2, 8, 8 );
+			if ( !expanderColumn.IntersectsWith( box ) )
+				return;
+
+			g.SetClip( expanderColumn );
+			g.FillRectangle( SystemBrushes.Window, box );
+			g.DrawRectangle( SystemPens.ControlDark, box );
+			g.DrawLine( SystemPens.ControlText, box.Left + 2, box.Top + 4, box.Right - 2, box.Top + 4 );
+			if ( !expanded )
+				g.DrawLine( SystemPens.ControlText, box.Left + 4, box.Top + 2, box.Left + 4, box.Bottom - 2 );
+			g.SetClip( r );
+
+			rowExpander re = new rowExpander();
+			re.row = row;
+			re.rect = box;
+			rowExpanders.Add( re );
 		}
 
 		protected void DrawBorder( Graphics g, Rectangle r )

@@ -439,8 +439,100 @@ namespace DraleRen.Forms.SideBar
 			// Draw a border
 			if(borderStyle == BorderStyleEx.Fixed3D)
 				ControlPaint.DrawBorder3D(g, r, Border3DStyle.Sunken);
+			else if(borderStyle == (BorderStyleEx.Fixed3D | BorderStyleEx.Raised))
+				ControlPaint.DrawBorder3D(g, r, Border3DStyle.Raised);
 			else if(borderStyle == BorderStyleEx.None)
 				g.DrawRectangle(new Pen(new SolidBrush(Color.Black)),r);
+		}
+
+		/// <summary>
+		/// Draws the band headers, the bands before and at the selected one at the top and the
+		/// rest at the bottom, then the selected band's items between them from ScrolledItems on,
+		/// with up and down arrows when items are scrolled out of view.
+		/// </summary>
+		protected virtual void DrawBands(Graphics g, Rectangle r)
+		{
+			r.Inflate(-borderSize, -borderSize);
+			headerRects = new Rectangle[bands.Count];
+			iconRects = null;
+			upArrow = dnArrow = Rectangle.Empty;
+
+			// A band marked Selected in code is shown until a header is clicked.
+			if(selBand == -1)
+				for(int i=0;i<bands.Count;i++)
+					if(bands[i].Selected)
+						selBand = i;
+			int sel = (selBand > -1 && selBand < bands.Count) ? selBand : bands.Count - 1;
+
+			StringFormat sf = new StringFormat();
+			sf.Alignment = StringAlignment.Center;
+			sf.LineAlignment = StringAlignment.Center;
+			for(int i=0;i<bands.Count;i++)
+			{
+				int y = (i <= sel) ? r.Top + i * headerHeight : r.Bottom - (bands.Count - i) * headerHeight;
+				headerRects[i] = new Rectangle(r.Left, y, r.Width, headerHeight);
+				Color c = (i == headerPress) ? SystemColors.ControlDark : ((i == headerHit) ? SystemColors.ControlLight : SystemColors.Control);
+				if(headerGrad)
+					g.FillRectangle(new LinearGradientBrush(headerRects[i], ColorTools.CalculateColor(c, Color.White, 128), c, LinearGradientMode.Vertical), headerRects[i]);
+				else
+					g.FillRectangle(new SolidBrush(c), headerRects[i]);
+				ControlPaint.DrawBorder3D(g, headerRects[i], (i == headerPress) ? Border3DStyle.SunkenOuter : Border3DStyle.RaisedInner);
+				g.DrawString(bands[i].Text, Font, SystemBrushes.ControlText, headerRects[i], sf);
+			}
+			bandRect = Rectangle.FromLTRB(r.Left, r.Top + (sel + 1) * headerHeight, r.Right, r.Bottom - (bands.Count - 1 - sel) * headerHeight);
+			if(sel < 0 || sel != selBand)
+				return;
+
+			// the image list that matches the item size
+			SideBarBand band = bands[selBand];
+			ImageList images = smallILst;
+			if(itemSize == SideBarItemSize.Medium)
+				images = medILst;
+			else if(itemSize == SideBarItemSize.Large)
+				images = largeILst;
+			else if(itemSize == SideBarItemSize.XLarge)
+				images = xlargeILst;
+
+			// iconRects is indexed like Items; items out of view keep an empty rectangle
+			iconRects = new Rectangle[band.Items.Count];
+			int top = bandRect.Top + 8;
+			for(int i=band.ScrolledItems;i<band.Items.Count;i++)
+			{
+				if(top + iconWid + txtH > bandRect.Bottom)
+				{
+					dnArrow = new Rectangle(bandRect.Right - 20, bandRect.Bottom - 20, 16, 16);
+					break;
+				}
+				SideBarItem item = band.Items[i];
+				Rectangle icon = new Rectangle(bandRect.Left + (bandRect.Width - iconWid) / 2, top, iconWid, iconWid);
+				iconRects[i] = Rectangle.Inflate(icon, 4, 4);
+				if(i == iconPress)
+					RenderSelectionBox(g, iconRects[i], false);
+				else if(i == selIcon || (i == curIcon && selBand == curIconBand))
+					RenderSelectionBox(g, iconRects[i], true);
+				if(images != null && item.ImageIndex > -1 && item.ImageIndex < images.Images.Count)
+					g.DrawImage(images.Images[item.ImageIndex], icon);
+				g.DrawString(item.Text, Font, new SolidBrush(ForeColor),
+					new RectangleF(bandRect.Left + 2, icon.Bottom + 6, bandRect.Width - 4, txtH - 8), sf);
+				top += iconWid + txtH;
+			}
+			if(band.ScrolledItems > 0)
+				upArrow = new Rectangle(bandRect.Right - 20, bandRect.Top + 4, 16, 16);
+			DrawArrow(g, upArrow, true, upArrowHit);
+			DrawArrow(g, dnArrow, false, dnArrowHit);
+		}
+
+		private void DrawArrow(Graphics g, Rectangle r, bool up, bool hit)
+		{
+			if(r == Rectangle.Empty)
+				return;
+			g.FillRectangle(new SolidBrush(hit ? arrowSel : arrowFace), r);
+			ControlPaint.DrawBorder3D(g, r, Border3DStyle.RaisedInner);
+			int cx = r.Left + r.Width / 2;
+			int cy = r.Top + r.Height / 2;
+			int d = up ? -2 : 2;
+			g.FillPolygon(SystemBrushes.ControlText, new Point[] {
+				new Point(cx - 4, cy - d), new Point(cx + 4, cy - d), new Point(cx, cy + d)});
 		}
 		#endregion	
 
