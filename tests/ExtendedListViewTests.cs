@@ -1,0 +1,202 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using Xunit;
+
+namespace DraleRen.Forms.Tests
+{
+	public class ExtendedListViewTests
+	{
+		// 400x300, border 2, header 22, rows 20 high: row r is centred at y = 34 + 20r.
+		static int RowY(int r) => 34 + 20 * r;
+
+		/// <summary>Columns Name (100), Qty (60, numeric), Day (100, date); rows as given.</summary>
+		static ExtendedListView List(params object[][] rows)
+		{
+			ExtendedListView list = new ExtendedListView { Size = new Size(400, 300) };
+			list.Columns.Add(new ExtendedListColumn { Text = "Name", Width = 100 });
+			list.Columns.Add(new ExtendedListColumn { Text = "Qty", Width = 60, Format = TextFormat.Number, SortStyle = SortStyle.Numeric });
+			list.Columns.Add(new ExtendedListColumn { Text = "Day", Width = 100, Format = TextFormat.ShortDate, SortStyle = SortStyle.Date });
+			foreach (object[] row in rows)
+			{
+				ExtendedListItem item = new ExtendedListItem((string)row[0]);
+				foreach (object value in row)
+					item.SubItems.Add(new ExtendedListSubItem(value));
+				list.Items.Add(item);
+			}
+			return list;
+		}
+
+		static ExtendedListView Fruit() => List(
+			new object[] { "pear", 10, new DateTime(2026, 3, 1) },
+			new object[] { "apple", 9, new DateTime(2025, 12, 1) },
+			new object[] { "fig", 100, new DateTime(2026, 11, 1) });
+
+		/// <summary>The text of each row on screen, top down, read by clicking it.</summary>
+		static string Shown(ExtendedListView list)
+		{
+			List<string> texts = new List<string>();
+			for (int r = 0; r < list.Items.Count; r++)
+			{
+				Ui.Click(list, 360, RowY(r));
+				texts.Add(list.SelectedItems[0].Text);
+			}
+			return string.Join(",", texts);
+		}
+
+		[Fact]
+		public void ShowsRowsInColumnsAndLaysOutAgainWhenResized()
+		{
+			ExtendedListView list = Fruit();
+			list.SelectedRowBackground = Color.Red;
+			Ui.Click(list, 150, RowY(1));
+			Bitmap bmp = Ui.Paint(list);
+			Assert.True(Ui.Same(Color.Red, bmp.GetPixel(95, RowY(1))));
+			Assert.False(Ui.Same(Color.Red, bmp.GetPixel(95, RowY(0))));
+
+			// a row below the last item is no row
+			Ui.Click(list, 150, RowY(5));
+			Assert.Equal("apple", list.SelectedItems[0].Text);
+
+			for (int i = 0; i < 30; i++)
+				list.Items.Add(new ExtendedListItem("more"));
+			VScrollBar bar = null;
+			foreach (Control c in list.Controls)
+				if (c is VScrollBar)
+					bar = (VScrollBar)c;
+			Assert.True(bar.Enabled);
+			list.Size = new Size(400, 1000);
+			Assert.False(bar.Enabled);
+		}
+
+		[Fact]
+		public void HeaderClicksSortAscendingDescendingThenNoneByTheColumnsStyle()
+		{
+			ExtendedListView list = Fruit();
+			List<int> clicked = new List<int>();
+			list.ColumnClick += (s, e) => clicked.Add(e.Column);
+
+			Ui.Click(list, 130, 12);
+			Assert.Equal("apple,pear,fig", Shown(list));
+			Ui.Click(list, 130, 12);
+			Assert.Equal("fig,pear,apple", Shown(list));
+			Ui.Click(list, 130, 12);
+			Assert.Equal("pear,apple,fig", Shown(list));
+
+			Ui.Click(list, 210, 12);
+			Assert.Equal("apple,pear,fig", Shown(list));
+			Ui.Click(list, 50, 12);
+			Assert.Equal("apple,fig,pear", Shown(list));
+			Assert.Equal(new[] { 1, 1, 1, 2, 0 }, clicked.ToArray());
+		}
+
+		[Fact]
+		public void DraggingHeadersResizesAndMovesColumns()
+		{
+			ExtendedListView list = Fruit();
+			Ui.Drag(list, new Point(102, 12), new Point(120, 12), new Point(132, 12));
+			Assert.Equal(130, list.Columns[0].Width);
+
+			// Day (now at 192..292) is dragged onto the first column
+			Ui.Drag(list, new Point(240, 12), new Point(235, 12), new Point(60, 12), new Point(50, 12));
+			int clicked = -1;
+			list.ColumnClick += (s, e) => clicked = e.Column;
+			Ui.Click(list, 50, 12);
+			Assert.Equal(2, clicked);
+			Assert.Equal("apple,pear,fig", Shown(list));
+		}
+
+		[Fact]
+		public void RowsAreSelectedByMouseAndKeys()
+		{
+			ExtendedListView list = Fruit();
+			int changes = 0, activated = 0;
+			list.SelectedIndexChanged += (s, e) => changes++;
+			list.ItemActivate += (s, e) => activated++;
+
+			Ui.Click(list, 150, RowY(0));
+			Ui.Key(list, Keys.Down);
+			Assert.Equal(1, list.SelectedIndex);
+			Assert.Equal(new[] { 1 }, list.SelectedIndecies);
+			Ui.Key(list, Keys.Down);
+			Ui.Key(list, Keys.Down);
+			Assert.Equal("fig", list.SelectedItems[0].Text);
+			Ui.Key(list, Keys.Up);
+			Assert.Equal(1, list.SelectedIndex);
+			Ui.Key(list, Keys.Escape);
+			Assert.Equal(-1, list.SelectedIndex);
+			Assert.Equal(5, changes);
+
+			list.MultiSelect = true;
+			Ui.Click(list, 150, RowY(0));
+			Ui.Click(list, 150, RowY(2));
+			Assert.Equal(2, list.SelectedItems.Count);
+
+			Ui.Move(list, 150, RowY(1));
+			Ui.Down(list, 150, RowY(1), MouseButtons.Left, 2);
+			Assert.Equal(1, activated);
+		}
+
+		[Fact]
+		public void RightClicksRaiseTheHeaderAndItemMenuEvents()
+		{
+			ExtendedListView list = Fruit();
+			string raised = "";
+			list.HeaderMenuEvent += (s, e) => raised += "header ";
+			list.ItemMenuEvent += (s, e) => raised += "item ";
+			Ui.Click(list, 50, 12, MouseButtons.Right);
+			Ui.Click(list, 50, RowY(1), MouseButtons.Right);
+			Assert.Equal("header item ", raised);
+		}
+
+		[Fact]
+		public void GroupShowsAHeadingBeforeEachValuesItems()
+		{
+			ExtendedListView list = List(new object[] { "a", 1 }, new object[] { "b", 2 }, new object[] { "c", 1 });
+			list.SelectedRowBackground = Color.Red;
+			Ui.Click(list, 150, RowY(1));
+
+			// by Qty: heading 1, a, c, heading 2, b
+			list.Group(1);
+			Bitmap bmp = Ui.Paint(list);
+			Assert.True(Ui.Same(Color.Red, bmp.GetPixel(95, RowY(4))));
+			Assert.False(Ui.Same(Color.Red, bmp.GetPixel(95, RowY(1))));
+			list.Group(1);
+			Assert.True(Ui.Same(Color.Red, Ui.Paint(list).GetPixel(95, RowY(4))));
+
+			list.Group(-1);
+			bmp = Ui.Paint(list);
+			Assert.True(Ui.Same(Color.Red, bmp.GetPixel(95, RowY(1))));
+			Assert.False(Ui.Same(Color.Red, bmp.GetPixel(95, RowY(4))));
+		}
+
+		[Fact]
+		public void RemovingItemsAndColumnsKeepsTheRightRowsAfterASortOrMove()
+		{
+			ExtendedListView list = Fruit();
+			Ui.Click(list, 130, 12);
+			list.Items.Remove(list.Items[0]);
+			Assert.Equal("apple,fig", Shown(list));
+
+			list.BeginUpdate();
+			list.Items.Add(new ExtendedListItem("kiwi") { SubItems = { new ExtendedListSubItem("kiwi"), new ExtendedListSubItem(1), new ExtendedListSubItem(DateTime.Today) } });
+			list.Items.RemoveAt(0);
+			list.EndUpdate();
+			Assert.Equal("fig,kiwi", Shown(list));
+
+			// Day is moved first, then Name is removed: the click on the first header is Day's
+			Ui.Drag(list, new Point(210, 12), new Point(205, 12), new Point(50, 12));
+			list.Columns.RemoveAt(0);
+			int clicked = -1;
+			list.ColumnClick += (s, e) => clicked = e.Column;
+			Ui.Click(list, 50, 12);
+			Assert.Equal(1, clicked);
+
+			list.Clear();
+			Assert.Equal(0, list.Items.Count);
+			Assert.Equal(0, list.Columns.Count);
+			Ui.Paint(list);
+		}
+	}
+}
