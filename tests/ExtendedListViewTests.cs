@@ -194,8 +194,8 @@ namespace DraleRen.Forms.Tests
 			Assert.Equal(1, clicked);
 
 			list.Clear();
-			Assert.Equal(0, list.Items.Count);
-			Assert.Equal(0, list.Columns.Count);
+			Assert.Empty(list.Items);
+			Assert.Empty(list.Columns);
 			Ui.Paint(list);
 		}
 	}

@@ -96,12 +96,16 @@ namespace DraleRen.Forms.Tests
 
 			// released over empty space: no link
 			Ui.Drag(chart, Box(outConn), Box(inConn), new Point(550, 30));
-			Assert.Equal(0, outConn.Links.Count);
+			Assert.Empty(outConn.Links);
 
 			Ui.Drag(chart, Box(outConn), new Point(300, 200), Box(inConn));
-			Assert.Equal(1, outConn.Links.Count);
-			Assert.Same(inConn, outConn.Links[0].DestinationConnection);
+			Assert.Same(inConn, ((FlowChartConnectionLink)Assert.Single(outConn.Links)).DestinationConnection);
 			Ui.Paint(chart);
+
+			// a connection added on a side touches the middle of that side of the drawn outline
+			FlowChartNodeConnection right = new FlowChartNodeConnection(FlowChartNodeSide.Right);
+			b.Connections.Add(right);
+			Assert.Equal(new PointF(225, 52.5f), right.TouchPoint);
 		}
 	}
 }

@@ -60,7 +60,7 @@ namespace DraleRen.Forms.Tests
 			TreeNode sub = top.Nodes[2];
 			Assert.Equal("sub", sub.Text);
 			Assert.Equal("DUMMYNODE", sub.Nodes[0].Tag);
-			Assert.Equal(0, top.Nodes[0].Nodes.Count);
+			Assert.Empty(top.Nodes[0].Nodes);
 
 			ShellOperations.ExpandBranch(sub, images);
 			Assert.Equal("inner", sub.Nodes[0].Text);
