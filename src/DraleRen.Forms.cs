@@ -787,9 +787,7 @@ namespace DraleRen.Forms
 		{
 			// The same request for the arrow keys, where no WM_GETDLGCODE query is sent (Mono).
 			Keys key = keyData & Keys.KeyCode;
-			if(key == Keys.Up || key == Keys.Down || key == Keys.Left || key == Keys.Right)
-				return true;
-			return base.IsInputKey(keyData);
+			return key == Keys.Up || key == Keys.Down || key == Keys.Left || key == Keys.Right || base.IsInputKey(keyData);
 		}
 
 		/* *** OnResize Method *** */
