@@ -9,23 +9,21 @@ namespace DraleRen.Forms.Helpers
 	public class StringTools
 	{
 		/// <summary>
-		/// The size in whole pixels, rounded up, that the text takes when drawn on one line,
-		/// trailing spaces included; a box of that size holds the whole line.
+		/// The size the text takes when drawn on one line, trailing spaces included.
 		/// </summary>
 		public static SizeF MeasureDisplayString(Graphics g, string text, Font font)
 		{
 			StringFormat format = new StringFormat(StringFormat.GenericTypographic);
 			format.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
-			SizeF size = g.MeasureString(text, font, int.MaxValue, format);
-			return new SizeF((float)Math.Ceiling(size.Width), (float)Math.Ceiling(size.Height));
+			return g.MeasureString(text, font, int.MaxValue, format);
 		}
 
 		/// <summary>
-		/// The width in whole pixels that the text takes when drawn on one line.
+		/// The width in whole pixels, rounded up, that the text takes when drawn on one line.
 		/// </summary>
 		public static int MeasureDisplayStringWidth(Graphics g, string text, Font font)
 		{
-			return (int)MeasureDisplayString(g, text, font).Width;
+			return (int)Math.Ceiling(MeasureDisplayString(g, text, font).Width);
 		}
 	}
 }
