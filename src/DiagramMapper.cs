@@ -268,12 +268,10 @@ namespace DraleRen.Forms
 
 				foreach(DiagramNode n in rootNodes)
 				{
-					// Root nodes are tested in untransformed coordinates, shifted by the centring
-					// offset and the scroll value. Child nodes are tested against the transformed
-					// rectangle stored during painting (tranRect), so they follow zoom.
-					Rectangle nr = n.GetRect(nodeWidth, nodeHeight);
+					// Root nodes, like their children, are tested against the transformed rectangle
+					// stored during painting (tranRect), so they follow zoom.
+					Rectangle nr = n.GetTranRect();
 					// only check those that might be displayed...
-					nr.Offset(ofsx - hscr.Value, ofsy - vscr.Value);
 					if(r.IntersectsWith(nr) && nr.Contains(new Point(e.X, e.Y)))
 					{
 						lastNR = nr;
@@ -407,29 +405,30 @@ namespace DraleRen.Forms
 		#region Control specific functions
 
 		/// <summary>
-		/// The scrollbar value doubles as the view offset, so setting it to the node's position
-		/// brings that node to the centre. The centre is the origin offset by ofsx/ofsy.
+		/// The scrollbar value doubles as the view offset. A node is painted at (Position + ofs) *
+		/// zoom less that offset, so (Position + ofs) * zoom - ofs brings it to the centre, ofsx/ofsy.
 		/// </summary>
 		public void CenterOnNode(DiagramNode node)
 		{
+			Point c = new Point((int)((node.Position.X + ofsx) * m_zoom) - ofsx, (int)((node.Position.Y + ofsy) * m_zoom) - ofsy);
 			if (!m_vertical)
 			{
 				// Assigning Value outside Minimum..Maximum makes ScrollBar throw, so the range is
 				// widened first. The extra margin is two node widths beyond the node.
-				if (node.Position.X < hscr.Minimum || node.Position.X > hscr.Maximum)
+				if (c.X < hscr.Minimum || c.X > hscr.Maximum)
 				{
-					hscr.Minimum = -(Math.Abs(node.Position.X) + nodeWidth * 2);
-					hscr.Maximum = Math.Abs(node.Position.X) + nodeWidth * 2;
+					hscr.Minimum = -(Math.Abs(c.X) + nodeWidth * 2);
+					hscr.Maximum = Math.Abs(c.X) + nodeWidth * 2;
 				}
 
-				if (node.Position.Y < vscr.Minimum || node.Position.Y > vscr.Maximum)
+				if (c.Y < vscr.Minimum || c.Y > vscr.Maximum)
 				{
-					vscr.Minimum = -(Math.Abs(node.Position.Y) + nodeWidth * 2);
-					vscr.Maximum = Math.Abs(node.Position.Y) + nodeWidth * 2;
+					vscr.Minimum = -(Math.Abs(c.Y) + nodeWidth * 2);
+					vscr.Maximum = Math.Abs(c.Y) + nodeWidth * 2;
 				}
 			}
-			hscr.Value = node.Position.X;
-			vscr.Value = node.Position.Y;
+			hscr.Value = c.X;
+			vscr.Value = c.Y;
 		}
 
 		public void BeginUpdate()
@@ -463,6 +462,9 @@ namespace DraleRen.Forms
 			int width = 0;
 			foreach (DiagramNode node in rootNodes)
 			{
+				// Expanded first, so the widths read below and by the layout are the expanded ones.
+				if (forceExpand)
+					node.ExpandAll();
 				height += node.height;
 				width += node.Width(forceExpand);
 			}
@@ -489,15 +491,15 @@ namespace DraleRen.Forms
 					node.Expand();
 				if (node.IsExpanded)
 				{
-					// Children go one level distance past the root. The roots share pos, and pos
-					// keeps growing across roots, so each later expanded root starts its children
-					// further along.
+					// Children go one level distance past the root.
 					pos += levDist;
 					if (m_vertical)
 						VArrange(node, forceExpand, pos, 0, levDist);						
 					else
 						Arrange(node, forceExpand, pos, 0, levDist);
 				}
+				// The next root goes one level past this root's deepest shown level.
+				pos = LevelEnd(node) + levDist;
 			}
 
 			// The scroll ranges are sized from the summed root extents so the arranged tree can be
@@ -648,8 +650,11 @@ namespace DraleRen.Forms
 					}
 					else if (child.LinkDirection == DiagramLinkDirection.Up)
 					{
+						// The arrow stands past the parent's +/- box, which covers the edge, level
+						// with the link as the Down arrow is.
+						s.Offset(5, 3);
 						PaintArrow(g, s, child.LinkColor, 2);
-						s.Offset(0, 4);
+						s.Offset(4, -3);
 					}
 
 					Pen p = new Pen(new SolidBrush(child.LinkColor), 1);
@@ -680,6 +685,8 @@ namespace DraleRen.Forms
 					}
 					else if (child.LinkDirection == DiagramLinkDirection.Up)
 					{
+						// The arrow stands below the parent's +/- box, which covers the edge.
+						s.Offset(0, 5);
 						PaintArrow(g, s, child.LinkColor, 1);
 						s.Offset(0, 4);
 					}
@@ -974,6 +981,18 @@ namespace DraleRen.Forms
 		#endregion
 
 		#region Arrange stuff
+
+		/// <summary>
+		/// The level position (Y across, X in Vertical) of the deepest shown node of a tree.
+		/// </summary>
+		private int LevelEnd(DiagramNode node)
+		{
+			int end = m_vertical ? node.Position.X : node.Position.Y;
+			if (node.IsExpanded)
+				foreach (DiagramNode n in node.Children)
+					end = Math.Max(end, LevelEnd(n));
+			return end;
+		}
 
 		/// <summary>
 		/// Lays out the children of a top-down tree. Each child gets a slot of

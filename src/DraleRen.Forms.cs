@@ -557,11 +557,11 @@ namespace DraleRen.Forms
 		{
 			get
 			{
-				// Returns the last entry of m_rowSel, which is a display-row position, not mapped
-				// through m_itemIndex. Because the array is sorted, in multi-select mode this is
+				// The item index of the last entry of m_rowSel, mapped through m_itemIndex as
+				// SelectedIndecies does. Because the array is sorted, in multi-select mode this is
 				// the lowest row on screen, not the one clicked last.
 				if(m_rowSel != null && m_rowSel.Length > 0)
-					return m_rowSel[m_rowSel.Length - 1];
+					return m_itemIndex[m_rowSel[m_rowSel.Length - 1]];
 				return -1;
 			}
 		}
@@ -702,7 +702,9 @@ namespace DraleRen.Forms
 		/* *** Sort Method *** */
 		public void Sort()
 		{
-			ReSort();
+			// Before any column was sorted there is nothing to sort by.
+			if(m_sortCol > -1)
+				ReSort();
 		}
 
 		/* *** Group Method *** */
@@ -737,6 +739,9 @@ namespace DraleRen.Forms
 					groupItems.Add(m_itemIndex[i]);
 				}
 			}
+			// Each group's heading takes a row too.
+			m_allRowsHeight = m_rowHeight * (m_itemIndex.Length + m_groups.Count);
+			AdjustScrollbars();
 			Invalidate();
 		}
 
@@ -765,6 +770,9 @@ namespace DraleRen.Forms
 				m_allRowsHeight = m_rowHeight * m_items.Count;
 				m_itemChg = false;
 			}
+			// Groups are built again from the items and their order as they are now.
+			if(m_updateCount == 0 && m_enableGroups)
+				Group(m_groupCol);
 		
 			AdjustScrollbars();
 
@@ -775,6 +783,10 @@ namespace DraleRen.Forms
 		/* *** WndProc Method *** */
 		protected override void WndProc(ref Message m)
 		{
+			// The control pops its own menus on the right button's release, so the base does not
+			// show the ContextMenu again on WM_CONTEXTMENU.
+			if(m.Msg == 0x7B)
+				return;
 			base.WndProc(ref m);
 		
 			// request the arrow keys and characters on the dialog code query
@@ -921,7 +933,7 @@ namespace DraleRen.Forms
 									m_colHover = i;
 									// Records the press origin on every move without the left
 									// button. The drag below then measures from the last position
-									// before the button went down.
+									// before the button went down, and moves the pressed column.
 									if(e.Button != MouseButtons.Left)
 										m_colOrigXPos = e.X;
 									if(e.Button == MouseButtons.Left)
@@ -934,7 +946,7 @@ namespace DraleRen.Forms
 										{
 											m_colMoving = true;
 											m_colMovedTo = i;
-											m_colMovedFrom = i;
+											m_colMovedFrom = m_colPressed;
 										}
 									}
 									invalidate = true;
@@ -949,14 +961,14 @@ namespace DraleRen.Forms
 					Cursor = Cursors.Default;
 					if(!m_rowSelecting)
 					{
-						// Row under the cursor in content coordinates. Example: Y=65, header 22,
-						// scroll 40, row height 20 gives (65-22+40)/20 = 4. Values past the last
-						// item are reset to -1.
-						m_rowHover = (int)((e.Y - m_headHeight + m_vscroll.Value)/m_rowHeight);
-						if(m_rowHover < m_items.Count)
+						// Line under the cursor in content coordinates. Example: Y=67, border 2,
+						// header 22, scroll 40, row height 20 gives (67-2-22+40)/20 = 4. The line's
+						// row as drawn is hovered; a group heading or a line past the last is -1.
+						int line = (int)((e.Y - m_bdrSzY - m_headHeight + m_vscroll.Value)/m_rowHeight);
+						int[] drawn = DrawnRows();
+						m_rowHover = (line < drawn.Length) ? drawn[line] : -1;
+						if(m_rowHover > -1)
 							invalidate = true;
-						else
-							m_rowHover = -1;
 					}
 				}
 
@@ -1099,11 +1111,11 @@ namespace DraleRen.Forms
 			// selected a new/different row
 			if(m_rowSelecting)
 			{
-				// update selected row
-				m_rowFocused = m_rowPressed;
+				// update selected row; the focused row is the anchor of a Shift range until then
+				SelectRow(m_rowPressed);
 				// m_rowPressed is a display-row position, which becomes the new focus for keyboard
 				// navigation.
-				SelectRow(m_rowPressed);
+				m_rowFocused = m_rowPressed;
 				m_rowSelecting = false;
 				m_rowPressed = -1;
 			}
@@ -1258,9 +1270,10 @@ namespace DraleRen.Forms
 				else if(e.KeyCode == Keys.Down)
 				{
 					// increment current row selection and re-position scrollbar as needed
-					if(m_rowFocused < m_itemIndex.Length-1)
+					int row = StepRow(1);
+					if(row > -1)
 					{
-						m_rowFocused++;
+						m_rowFocused = row;
 						SelectRow(m_rowFocused);
 						EnsureVisible();
 						invalidate = true;
@@ -1270,9 +1283,10 @@ namespace DraleRen.Forms
 				else if(e.KeyCode == Keys.Up)
 				{
 					// decrement current row selection and re-position scrollbar as needed
-					if(m_rowFocused > 0)
+					int row = StepRow(-1);
+					if(row > -1)
 					{
-						m_rowFocused--;
+						m_rowFocused = row;
 						SelectRow(m_rowFocused);
 						EnsureVisible();
 						invalidate = true;
@@ -1310,6 +1324,12 @@ namespace DraleRen.Forms
 		protected override void OnKeyUp(KeyEventArgs e)
 		{
 			base.OnKeyUp(e);
+			// releasing Ctrl or Shift ends its multi-select mode
+			if(e.KeyCode == Keys.ControlKey || e.KeyCode == Keys.ShiftKey)
+			{
+				m_multiSelectMode = 0;
+				m_keyCtrl = m_keyShift = false;
+			}
 		}
 
 		/* *** OnGotFocus Method *** */
@@ -1811,11 +1831,10 @@ namespace DraleRen.Forms
 							break;
 						case TextFormat.Decimal2:
 							Type d2Type = subitem.Value.GetType();
-							// Only float and double get fixed decimals. A decimal value falls
-							// through to plain ToString.
-							if(d2Type == typeof(float) || d2Type == typeof(double))
+							// float, double and decimal get fixed decimals.
+							if(d2Type == typeof(float) || d2Type == typeof(double) || d2Type == typeof(decimal))
 							{
-								value = Convert.ToDouble(subitem.Value).ToString("F2");
+								value = ((IFormattable)subitem.Value).ToString("F2", null);
 								align = ItemAlignment.Right;
 							}
 							else
@@ -1823,9 +1842,20 @@ namespace DraleRen.Forms
 							break;
 						case TextFormat.Decimal6:
 							Type d6Type = subitem.Value.GetType();
-							if(d6Type == typeof(float) || d6Type == typeof(double))
+							if(d6Type == typeof(float) || d6Type == typeof(double) || d6Type == typeof(decimal))
 							{
-								value = Convert.ToDouble(subitem.Value).ToString("F6");
+								value = ((IFormattable)subitem.Value).ToString("F6", null);
+								align = ItemAlignment.Right;
+							}
+							else
+								value = subitem.Value.ToString();
+							break;
+						case TextFormat.DecimalMax:
+							Type dmType = subitem.Value.GetType();
+							// All the decimals the number holds, in fixed notation even when small.
+							if(dmType == typeof(float) || dmType == typeof(double) || dmType == typeof(decimal))
+							{
+								value = ((IFormattable)subitem.Value).ToString("0." + new string('#', 340), null);
 								align = ItemAlignment.Right;
 							}
 							else
@@ -2168,6 +2198,41 @@ namespace DraleRen.Forms
 				return false;
 		}
 
+		/* *** DrawnRows Method *** */
+		private int[] DrawnRows()
+		{
+			// The display row of each line as drawn, top down; in groups each group's heading
+			// line comes first, as -1.
+			ArrayList rows = new ArrayList();
+			if(m_enableGroups)
+			{
+				foreach(DictionaryEntry group in m_groups)
+				{
+					rows.Add(-1);
+					foreach(int item in (ArrayList)group.Value)
+						rows.Add(Array.IndexOf(m_itemIndex, item));
+				}
+			}
+			else
+			{
+				for(int i=0; i<m_itemIndex.Length; i++)
+					rows.Add(i);
+			}
+			return (int[])rows.ToArray(typeof(int));
+		}
+
+		/* *** StepRow Method *** */
+		private int StepRow(int step)
+		{
+			// The row drawn the next line down (step 1) or up (-1) from the focused row, past
+			// group headings; -1 past the first or last.
+			int[] drawn = DrawnRows();
+			for(int i = Array.IndexOf(drawn, m_rowFocused) + step; i >= 0 && i < drawn.Length; i += step)
+				if(drawn[i] > -1)
+					return drawn[i];
+			return -1;
+		}
+
 		/* *** AdjustScrollbars Method *** */
 		private void AdjustScrollbars()
 		{
@@ -2251,24 +2316,36 @@ namespace DraleRen.Forms
 		/* *** SelectRow Method *** */
 		private void SelectRow(int rowIndex)
 		{
-			// Adds a display-row position, not an item index, to the selection. In multi-select
-			// mode the row is appended and the array re-sorted, so IsSelectedItem can
-			// binary-search it.
+			// Selects a display-row position, not an item index. In multi-select mode Ctrl adds
+			// the row or drops it, and Shift selects the rows drawn from the focused row to it;
+			// otherwise the row alone is selected. The array is kept sorted, so IsSelectedItem
+			// can binary-search it.
 			if(m_itemIndex.Length > 0 && rowIndex > -1 && rowIndex < m_items.Count)
 			{
-				if(m_rowMultiSelect)
+				ArrayList sel = new ArrayList();
+				if(m_rowMultiSelect && m_multiSelectMode == 1)
 				{
-					int[] newSel = new int[m_rowSel.Length + 1];
-					Array.Copy(m_rowSel, 0, newSel, 0, m_rowSel.Length);
-					newSel[newSel.Length - 1] = rowIndex;
-					Array.Sort(newSel);
-					m_rowSel = newSel;
+					sel.AddRange(m_rowSel);
+					if(sel.Contains(rowIndex))
+						sel.Remove(rowIndex);
+					else
+						sel.Add(rowIndex);
+				}
+				else if(m_rowMultiSelect && m_multiSelectMode == 2)
+				{
+					int[] drawn = DrawnRows();
+					int to = Array.IndexOf(drawn, rowIndex);
+					int from = (m_rowFocused > -1) ? Array.IndexOf(drawn, m_rowFocused) : -1;
+					if(from < 0)
+						from = to;
+					for(int i=Math.Min(from, to); i<=Math.Max(from, to); i++)
+						if(drawn[i] > -1)
+							sel.Add(drawn[i]);
 				}
 				else
-				{
-					m_rowSel = new int[1];
-					m_rowSel[0] = rowIndex;
-				}
+					sel.Add(rowIndex);
+				sel.Sort();
+				m_rowSel = (int[])sel.ToArray(typeof(int));
 				OnSelectedIndexChanged(null);
 			}
 		}
@@ -2279,7 +2356,8 @@ namespace DraleRen.Forms
 			if(m_ensureVisible && m_itemIndex.Length > 0)
 			{
 				Rectangle rr = this.ClientRectangle;
-				int row = m_rowFocused;
+				// the focused row's line as drawn, past any group headings above it
+				int row = Array.IndexOf(DrawnRows(), m_rowFocused);
 				// Y of the bottom edge of the focused row on screen. The view scrolls just enough
 				// to keep one row of margin below it, or above it under the header.
 				int nexty = rr.Top + (m_rowHeight*(row+1)) + m_headHeight + 2 - m_vscroll.Value;
@@ -2306,6 +2384,9 @@ namespace DraleRen.Forms
 		private void ReSort()
 		{
 			m_lastSortedCol = m_sortCol;
+			// the selected and focused items, to find them again after the sort
+			int[] selItems = SelectedIndecies;
+			int focusItem = (m_rowFocused > -1 && m_rowFocused < m_itemIndex.Length) ? m_itemIndex[m_rowFocused] : -1;
 			// ensure that top-level logic is not recalculated...
 			BeginUpdate();
 
@@ -2329,8 +2410,16 @@ namespace DraleRen.Forms
 				lcmp.SortOrder = m_sortOrder;
 				// m_sortCol is already a real column index, so it reads that column's SortStyle.
 				lcmp.SortStyle = m_columns[m_sortCol].SortStyle;
+				lcmp.Comparer = m_columns[m_sortCol].Comparer;
 				lcmp.Sort(m_itemIndex, tmpval);
 			}
+
+			// the same items stay selected and focused, at their new rows
+			for(int i=0; i<selItems.Length; i++)
+				selItems[i] = Array.IndexOf(m_itemIndex, selItems[i]);
+			Array.Sort(selItems);
+			m_rowSel = selItems;
+			m_rowFocused = (focusItem > -1) ? Array.IndexOf(m_itemIndex, focusItem) : -1;
 
 			EndUpdate();
 		}
@@ -2352,6 +2441,8 @@ namespace DraleRen.Forms
 				// The new item is appended as the last display row, even if a sort is active.
 				newIndex[newIndex.Length - 1] = e.Index;
 				m_itemIndex = newIndex;
+				if(m_enableGroups)
+					Group(m_groupCol);
 				
 				AdjustScrollbars();
 				Invalidate();
@@ -2366,13 +2457,24 @@ namespace DraleRen.Forms
 		/* *** colItem_AfterRemove *** */
 		private void colItem_AfterRemove(object sender, IndexEventArgs e)
 		{
+			// An item that was not in the list changes nothing.
+			if(e.Index < 0)
+				return;
 			if(m_updateCount == 0)
 			{
 				// shrink overall height metric global
 				m_allRowsHeight = m_rowHeight * m_items.Count;
 
+				// the removed item's row leaves the selection, and the rows below move up
+				int row = Array.IndexOf(m_itemIndex, e.Index);
+				m_rowSel = RemoveIndex(m_rowSel, row);
+				if(m_rowFocused >= row)
+					m_rowFocused--;
+
 				// search for the index in the index array to remove it
 				m_itemIndex = RemoveIndex(m_itemIndex, e.Index);
+				if(m_enableGroups)
+					Group(m_groupCol);
 
 				AdjustScrollbars();
 				Invalidate();
@@ -2415,15 +2517,12 @@ namespace DraleRen.Forms
 		private static int[] RemoveIndex(int[] map, int removed)
 		{
 			// The map may be in any order after a sort or a column move, so the entry is searched
-			// for; the indexes above the removed one move down by one.
-			int remIdx = Array.IndexOf(map, removed);
-			int[] newIndex = new int[map.Length - 1];
-			Array.Copy(map, 0, newIndex, 0, remIdx);
-			Array.Copy(map, remIdx + 1, newIndex, remIdx, map.Length - remIdx - 1);
-			for(int i=0; i<newIndex.Length; i++)
-				if(newIndex[i] > removed)
-					newIndex[i]--;
-			return newIndex;
+			// for and left out when there is one; the indexes above the removed one move down by one.
+			ArrayList newIndex = new ArrayList();
+			foreach(int i in map)
+				if(i != removed)
+					newIndex.Add((i > removed) ? i - 1 : i);
+			return (int[])newIndex.ToArray(typeof(int));
 		}
 
 		/* *** m_hscroll_ValueChanged *** */
@@ -2452,9 +2551,10 @@ namespace DraleRen.Forms
 			// Both arrays are emptied together, so no selection can point past the emptied item
 			// list.
 			m_rowSel = new int[0];
+			m_rowFocused = -1;
 			m_itemIndex = new int[0];
 			m_itemChg = true;
-			EndUpdateInternal(false);
+			EndUpdateInternal(true);
 		}
 		#endregion
 		#endregion

@@ -219,8 +219,9 @@ namespace DraleRen.Forms
 						float dx = p.X - m_panPoint.X;
 						float dy = p.Y - m_panPoint.Y;
 
-						m_hscroll = m_oldHScroll + dx;
-						m_vscroll = m_oldVScroll + dy;
+						// The scroll is in screen pixels, so the world distance is zoomed back.
+						m_hscroll = m_oldHScroll + dx * m_zoom;
+						m_vscroll = m_oldVScroll + dy * m_zoom;
 					}
 					else
 					{
@@ -250,8 +251,7 @@ namespace DraleRen.Forms
 							float dy = p.Y - m_movePoint.Y;
 
 							// The node moves relative to where it was when the mouse was pressed,
-							// plus the drag distance in screen pixels. That distance is not
-							// divided by the zoom.
+							// plus the drag distance in world units, so it stays under the cursor.
 							m_hitNode.NodeLocation = new PointF(m_oldNodeLoc.X + dx, m_oldNodeLoc.Y + dy);
 						}
 						else
@@ -303,8 +303,8 @@ namespace DraleRen.Forms
 				// over a connection box. Otherwise the preview line follows the cursor.
 				m_endConn = null;
 
-				// Manual-Level Hit Test
-				for(int i = 0; i < m_renderedNodes.Count; i++)
+				// Manual-Level Hit Test, front to back: the node drawn last is on top
+				for(int i = m_renderedNodes.Count - 1; i >= 0; i--)
 				{
 					RenderedNode r = (RenderedNode) m_renderedNodes[i];
 
@@ -542,10 +542,9 @@ namespace DraleRen.Forms
 
 		#region Private Methods
 		/// <summary>
-		/// Converts a mouse point into centred screen pixels. It removes the scroll and the
-		/// half-size origin but does not divide by the zoom. As a result, a drag distance is in
-		/// screen pixels even when it is applied to world coordinates. Example: on a 400x300 client
-		/// with scroll (10,0), the mouse point (210,150) maps to (0,0).
+		/// Converts a mouse point into world coordinates. It removes the scroll and the half-size
+		/// origin and divides by the zoom. Example: on a 400x300 client with scroll (10,0) and
+		/// zoom 2, the mouse point (230,150) maps to (10,0).
 		/// </summary>
 		private PointF TranslateToCartesian(int x, int y, float hscr, float vscr)
 		{
@@ -563,7 +562,7 @@ namespace DraleRen.Forms
 			xt -= ox;
 			yt -= oy;
 
-			return new PointF(xt,yt);
+			return new PointF(xt / m_zoom,yt / m_zoom);
 		}
 		#endregion
 
@@ -742,7 +741,7 @@ namespace DraleRen.Forms
 					node.Text,
 					node.Font,
 					new SolidBrush(node.ForeColor),
-					RectangleF.FromLTRB(r2.Left,r2.Top,r2.Width,r2.Top + h),
+					RectangleF.FromLTRB(r2.Left,r2.Top,r2.Right,r2.Top + h),
 					StringFormat.GenericTypographic);
 			}
 			else
@@ -752,7 +751,7 @@ namespace DraleRen.Forms
 					node.Text,
 					node.Font,
 					new SolidBrush(node.ForeColor),
-					RectangleF.FromLTRB(r2.Left,r2.Top,w,r2.Top + h),
+					RectangleF.FromLTRB(r2.Left,r2.Top,r2.Left + w,r2.Top + h),
 					StringFormat.GenericTypographic);
 			}
 
@@ -800,7 +799,7 @@ namespace DraleRen.Forms
 							entry.Text,
 							f2,
 							new SolidBrush(entry.ForeColor),
-							RectangleF.FromLTRB(r2.Left,r2.Top,w,top + h),
+							RectangleF.FromLTRB(r2.Left,r2.Top,r2.Right,top + h),
 							sf);
 
 						// render expander
@@ -1024,17 +1023,7 @@ namespace DraleRen.Forms
 									topr.Left + wid * renderedConns[0] + wid,
 									topr.Bottom);
 
-								this.RenderConnectionText(g,r2,conn);
-
-								// manual hittest rendering
-								GraphicsPath path = new GraphicsPath();
-								path.AddRectangle(r2);
-
-								RenderedConnection rcon = new RenderedConnection();
-								rcon.Connection = conn;
-								rcon.ConnectionBox = Rectangle.Round(path.GetBounds(m_matrix));
-
-								m_rendNode.Connections.Add(rcon);
+								this.RenderConnectionBox(g,r2,conn);
 
 								conn.TouchPoint = new PointF(r2.Left + r2.Width / 2,r2.Top);
 
@@ -1059,17 +1048,7 @@ namespace DraleRen.Forms
 									botr.Left + wid * renderedConns[1] + wid,
 									botr.Bottom);
 
-								this.RenderConnectionText(g,r2,conn);
-
-								// manual hittest rendering
-								GraphicsPath path = new GraphicsPath();
-								path.AddRectangle(r2);
-
-								RenderedConnection rcon = new RenderedConnection();
-								rcon.Connection = conn;
-								rcon.ConnectionBox = Rectangle.Round(path.GetBounds(m_matrix));
-
-								m_rendNode.Connections.Add(rcon);
+								this.RenderConnectionBox(g,r2,conn);
 
 								conn.TouchPoint = new PointF(r2.Left + r2.Width / 2,r2.Bottom);
 
@@ -1082,16 +1061,77 @@ namespace DraleRen.Forms
 
 							break;
 
-						// Left and Right connections get no TouchPoint or hit box here. Their bars
-						// are drawn but their positions are not updated.
+						// Left and Right connections are laid out down their bars.
 						case FlowChartNodeSide.Left:
+
+							if(connCounts[2] > 0 && !collapsed[2])
+							{
+								int hgt = (int) lefr.Height / connCounts[2];
+
+								Rectangle r2 = Rectangle.FromLTRB(
+									lefr.Left,
+									lefr.Top + hgt * renderedConns[2],
+									lefr.Right,
+									lefr.Top + hgt * renderedConns[2] + hgt);
+
+								this.RenderConnectionBox(g,r2,conn);
+
+								conn.TouchPoint = new PointF(r2.Left,r2.Top + r2.Height / 2);
+
+								renderedConns[2]++;
+							}
+							else
+							{
+								conn.TouchPoint = new PointF(lefr.Left,lefr.Top + lefr.Height / 2);
+							}
+
 							break;
 
 						case FlowChartNodeSide.Right:
+
+							if(connCounts[3] > 0 && !collapsed[3])
+							{
+								int hgt = (int) rigr.Height / connCounts[3];
+
+								Rectangle r2 = Rectangle.FromLTRB(
+									rigr.Left,
+									rigr.Top + hgt * renderedConns[3],
+									rigr.Right,
+									rigr.Top + hgt * renderedConns[3] + hgt);
+
+								this.RenderConnectionBox(g,r2,conn);
+
+								conn.TouchPoint = new PointF(r2.Right,r2.Top + r2.Height / 2);
+
+								renderedConns[3]++;
+							}
+							else
+							{
+								conn.TouchPoint = new PointF(rigr.Right,rigr.Top + rigr.Height / 2);
+							}
+
 							break;
 					}
 				}
 			}
+		}
+
+		/// <summary>
+		/// Draws a connection's text in its slot of the bar and records the slot as its hit box.
+		/// </summary>
+		private void RenderConnectionBox(Graphics g, Rectangle r, FlowChartNodeConnection conn)
+		{
+			this.RenderConnectionText(g,r,conn);
+
+			// manual hittest rendering
+			GraphicsPath path = new GraphicsPath();
+			path.AddRectangle(r);
+
+			RenderedConnection rcon = new RenderedConnection();
+			rcon.Connection = conn;
+			rcon.ConnectionBox = Rectangle.Round(path.GetBounds(m_matrix));
+
+			m_rendNode.Connections.Add(rcon);
 		}
 
 		protected virtual void RenderConnectionText(Graphics g, Rectangle r, FlowChartNodeConnection conn)
@@ -1173,9 +1213,9 @@ namespace DraleRen.Forms
 						else
 						{
 							path.AddLine(r.Left,r.Top + 16,r.Left,r.Top + r.Height - 16);
-							path.AddArc(r.Left + 10,r.Top + 16,10,10,270,90);
-							path.AddArc(r.Left + 10,r.Top + r.Height - 26,10,10,0,90);
-							path.AddLine(r.Left + 10,r.Top + r.Height - 16,r.Left,r.Top + r.Height - 16);
+							path.AddArc(r.Left,r.Top + r.Height - 26,10,10,90,-90);
+							path.AddArc(r.Left,r.Top + 16,10,10,0,-90);
+							path.AddLine(r.Left + 10,r.Top + 16,r.Left,r.Top + 16);
 						}
 
 						break;
@@ -1359,6 +1399,11 @@ namespace DraleRen.Forms
 		private void m_nodes_NodeRemoved(object sender,FlowChartNodeEventArgs e)
 		{
 			int index = m_nodes.IndexOf(e.Node);
+			// A node that is not in the chart changes nothing.
+			if(index < 0)
+				return;
+			if(m_selNode == e.Node)
+				m_selNode = null;
 			m_zorder.Remove(index);
 			for(int i = 0; i < m_zorder.Count; i++)
 				if(m_zorder[i] > index)

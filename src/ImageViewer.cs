@@ -91,7 +91,8 @@ namespace DraleRen.Forms
 				vscr.SmallChange=(int)zoom;
 				hscr.Value=0;
 				vscr.Value=0;
-				this.UpdateScrollBars(); 
+				// OnResize resets the bar lengths before it lays the bars out again.
+				this.OnResize(EventArgs.Empty); 
 				this.Invalidate(); 
 			}
 		}
@@ -121,11 +122,11 @@ namespace DraleRen.Forms
 			if(imageSize.Width*zoom>(ClientRectangle.Width-4))
 			{
 				hscr.Visible=true;
-				// Both scroll bars run from minus to plus the same range because the image is
-				// centred: value 0 is the centred view, and negative values scroll toward the left
-				// or top edge.
-				hscr.Maximum=(int)(imageSize.Width*zoom)-ClientRectangle.Width+vscr.Width*2-2;
-				hscr.Minimum=hscr.Maximum*-1;
+				// The image is centred: value 0 is the centred view, and each side scrolls half the
+				// overflow, negative values toward the left or top edge. The right and bottom also
+				// scroll past the other bar, and a bar stops LargeChange - 1 short of Maximum.
+				hscr.Minimum=-((int)(imageSize.Width*zoom)-ClientRectangle.Width+4)/2;
+				hscr.Maximum=-hscr.Minimum+vscr.Width+hscr.LargeChange-1;
 				hscr.Show();
 				// When the horizontal bar shows, the vertical bar is shortened by its height so
 				// the two bars do not overlap in the corner. OnResize resets both lengths before
@@ -136,8 +137,8 @@ namespace DraleRen.Forms
 			if(imageSize.Height*zoom>(ClientRectangle.Height-4))
 			{
 				vscr.Visible=true;
-				vscr.Maximum=(int)(imageSize.Height*zoom)-ClientRectangle.Height+hscr.Height*2-2;
-				vscr.Minimum=vscr.Maximum*-1;
+				vscr.Minimum=-((int)(imageSize.Height*zoom)-ClientRectangle.Height+4)/2;
+				vscr.Maximum=-vscr.Minimum+hscr.Height+vscr.LargeChange-1;
 				vscr.Show();
 				hscr.Width-=vscr.Width;
 			}
@@ -211,13 +212,14 @@ namespace DraleRen.Forms
 			if(image!=null)
 			{
 				// Wheel zoom steps by 10% each way and stays within minZoom and maxZoom. Unlike
-				// the Zoom property, it leaves the scroll values and scroll bar ranges as they
-				// are.
+				// the Zoom property, it leaves the scroll values as they are; the scroll bars are
+				// laid out again.
 				bool v=(e.Delta>=0);
 				if(v==true && e.Delta!=0) zoom*=1.1f;
 				else if(v==false && e.Delta!=0) zoom*=0.9f;
 				if(zoom>maxZoom) zoom=maxZoom;
 				if(zoom<minZoom) zoom=minZoom;
+				this.OnResize(EventArgs.Empty);
 				this.Invalidate();
 			}
 		}
@@ -349,9 +351,11 @@ namespace DraleRen.Forms
 		{
 			if(image!=null && this.showOverlays)
 			{
-				// The overlay frame is measured in zoomed screen pixels from the top-left of the
-				// drawing area. The width and height labels show those zoomed sizes.
-				System.Drawing.Rectangle imgRect=new Rectangle(r.Top,r.Top,(int)(imageSize.Width*zoom),(int)(imageSize.Height*zoom));
+				// The image frame sits on the image as drawn, in zoomed screen pixels. The width and
+				// height labels show those zoomed sizes.
+				Point[] corner={new Point(-imageSize.Width/2,-imageSize.Height/2)};
+				m_matrix.TransformPoints(corner);
+				System.Drawing.Rectangle imgRect=new Rectangle(corner[0].X,corner[0].Y,(int)(imageSize.Width*zoom),(int)(imageSize.Height*zoom));
 				SolidBrush curBrush=new SolidBrush(curOverlay);
 				HatchBrush curHatch=new HatchBrush(HatchStyle.ForwardDiagonal,Color.FromArgb(32,curOverlay),Color.FromArgb(64,curOverlay));
 

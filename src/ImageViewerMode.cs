@@ -15,13 +15,3 @@ public enum ImageViewerMode : short {
    /// <summary>The image as it is, over a checkerboard.</summary>
    Checkerboard = 16
 }
-
-/// <summary>Colour channel flags, matching the channel values of <c>ImageViewerMode</c>.</summary>
-public enum RGB : byte {
-   /// <summary>Red.</summary>
-   Red = 1,
-   /// <summary>Green.</summary>
-   Green = 2,
-   /// <summary>Blue.</summary>
-   Blue = 4
-}

@@ -94,6 +94,10 @@ namespace DraleRen.Forms
 
 		private void DrawGrid(Graphics g, Rectangle r)
 		{
+			// As in DrawTiles, there is no grid without a palette and a tile width.
+			if((palette == null) || (tileWidth <= 0))
+				return;
+
 			GraphicsContainer c = g.BeginContainer(r, r, GraphicsUnit.Pixel);
 
 			switch(gridBorderStyle)

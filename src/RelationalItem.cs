@@ -68,8 +68,10 @@ namespace DraleRen.Forms {
       }
 
       private void OnItemAdded(ItemUpdateEventArgs e) {
-         // This writes the field rather than the Parent property, so it neither removes the item
-         // from a previous parent's list nor calls Children.Add again.
+         // The item leaves a previous parent's list; the field is written rather than the Parent
+         // property, so Children.Add is not called again.
+         if (e.item.parent != null && e.item.parent != this)
+            e.item.parent.Children.Remove(e.item);
          e.item.parent = this;
       }
 

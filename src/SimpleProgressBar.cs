@@ -25,13 +25,13 @@ namespace DraleRen.Forms
 		public int Minimum
 		{
 			get { return minimum; }
-			set { minimum = value; Invalidate(); }
+			set { minimum = value; Value = this.value; }
 		}
 
 		public int Maximum
 		{
 			get { return maximum; }
-			set { maximum = value; Invalidate(); }
+			set { maximum = value; Value = this.value; }
 		}
 
 		/// <summary>

@@ -46,9 +46,12 @@ namespace Shell32
 	{
 		private string path;
 
+		/// <summary>
+		/// A null path is the machine itself, the folder that holds /.
+		/// </summary>
 		internal Folder(string path)
 		{
-			this.path = Path.GetFullPath(path);
+			this.path = (path == null) ? null : Path.GetFullPath(path);
 		}
 
 		/// <summary>
@@ -60,14 +63,18 @@ namespace Shell32
 		}
 
 		/// <summary>
-		/// The folder that holds this one; null for the root.
+		/// The folder that holds this one: for / the machine, as Windows' Desktop holds My Computer;
+		/// null for the machine.
 		/// </summary>
 		public Folder ParentFolder
 		{
 			get
 			{
-				DirectoryInfo parent = Directory.GetParent(path.TrimEnd('/'));
-				return (parent == null) ? null : new Folder(parent.FullName);
+				if (path == null)
+					return null;
+				if (path == "/")
+					return new Folder(null);
+				return new Folder(Directory.GetParent(path.TrimEnd('/')).FullName);
 			}
 		}
 
@@ -77,6 +84,11 @@ namespace Shell32
 		public FolderItems Items()
 		{
 			ArrayList items = new ArrayList();
+			if (path == null)
+			{
+				items.Add(new FolderItem("/"));
+				return new FolderItems(items);
+			}
 			string[] dirs = Directory.GetDirectories(path);
 			string[] files = Directory.GetFiles(path);
 			Array.Sort(dirs, StringComparer.Ordinal);

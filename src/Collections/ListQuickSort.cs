@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Windows.Forms;
 using DraleRen.Forms;
 
@@ -13,6 +14,7 @@ namespace DraleRen.Collections
 		private int sortColumn = -1;
 		private SortOrder sortOrder = SortOrder.Ascending;
 		private SortStyle sortStyle = SortStyle.Lexical;
+		private IComparer comparer = null;
 
 		public int SortColumn
 		{
@@ -30,6 +32,15 @@ namespace DraleRen.Collections
 		{
 			get { return sortStyle; }
 			set { sortStyle = value; }
+		}
+
+		/// <summary>
+		/// Compares the text values for SortStyle.Custom.
+		/// </summary>
+		public IComparer Comparer
+		{
+			get { return comparer; }
+			set { comparer = value; }
 		}
 
 		/// <summary>
@@ -99,6 +110,13 @@ namespace DraleRen.Collections
 						result = ta.CompareTo(tb);
 					result = CompareParsed(pa, pb, result, a, b);
 					break;
+				case SortStyle.Custom:
+					if (comparer != null)
+					{
+						result = comparer.Compare(a, b);
+						break;
+					}
+					goto default;
 				default:
 					result = string.Compare(a, b, StringComparison.CurrentCulture);
 					break;

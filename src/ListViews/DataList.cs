@@ -411,8 +411,7 @@ namespace DraleRen.Forms.ListViews
 		//*
 		protected override void OnResize(EventArgs e)
 		{
-			// Counts every descendant, expanded or not, so the vertical range is sized for the
-			// fully expanded tree.
+			// Counts the rows as shown: children only under expanded rows.
 			maxRows = CountRows(rows);
 
 			vscr.Left = ClientRectangle.Left + ClientRectangle.Width - bdrWid - vscr.Width;
@@ -446,6 +445,8 @@ namespace DraleRen.Forms.ListViews
 				// 200 high client less a 17 pixel bar, 4 of border and 38 of headers leaves 141;
 				// Maximum = 459 + 100 = 559, and the highest reachable Value is 460.
 				vscr.Maximum = ( ( maxRows * rowHeight ) - ( ClientRectangle.Height - hscr.Height - bdrWid2 - ht ) ) + vscr.LargeChange;
+				// A shorter range keeps the view on rows: Value stays within the reachable part.
+				vscr.Value = Math.Min( vscr.Value, vscr.Maximum - vscr.LargeChange + 1 );
 				vscr.Enabled = true;
 				vscr.Visible = true;
 				// Setting Parent to this puts the bar back in the control; null takes it out.
@@ -453,6 +454,7 @@ namespace DraleRen.Forms.ListViews
 			}
 			else
 			{
+				vscr.Value = 0;
 				vscr.Maximum = 0;
 				vscr.Enabled = false;
 				vscr.Visible = false;
@@ -506,13 +508,14 @@ namespace DraleRen.Forms.ListViews
 		}
 
 		/// <summary>
-		/// Example: two top rows with three children each give 2 + 3 + 3 = 8.
+		/// Example: two top rows with three children each, one of them expanded, give 2 + 3 = 5.
 		/// </summary>
 		private int CountRows( DataListRowCollection rows )
 		{
 			int rtn = rows.Count;
 			foreach( DataListRow row in rows )
-				rtn += CountRows( row.Rows );
+				if ( row.IsExpanded )
+					rtn += CountRows( row.Rows );
 			return rtn;
 		}
 
@@ -551,7 +554,8 @@ namespace DraleRen.Forms.ListViews
 						update = true;
 					}
 
-				// Check cells
+				// Check cells; empty space under the mouse leaves no cell
+				lastCell = null;
 				foreach ( Rectangle r in cellRects.Keys )
 					if ( r.Contains( e.X, e.Y ) )
 					{
@@ -602,6 +606,7 @@ namespace DraleRen.Forms.ListViews
 					lastRowExpander.row.Collapse();
 				else
 					lastRowExpander.row.Expand();
+				OnResize( null );
 			}
 
 			// Runs after lastPressed was set above, so a double click edits the cell under the
@@ -627,7 +632,7 @@ namespace DraleRen.Forms.ListViews
 		protected override void OnMouseWheel( MouseEventArgs e )
 		{
 			// Only the sign of Delta is used; each event moves one LargeChange, clamped to 0 and
-			// Maximum.
+			// the last reachable value, Maximum - LargeChange + 1.
 			if ( e.Delta > 0 )
 			{
 				if ( ( vscr.Maximum > 0 ) && ( vscr.Value - vscr.LargeChange > 0 ) )
@@ -640,7 +645,7 @@ namespace DraleRen.Forms.ListViews
 				if ( ( vscr.Maximum > 0 ) && ( vscr.Value + vscr.LargeChange < vscr.Maximum - vscr.LargeChange ) )
 					vscr.Value += vscr.LargeChange;
 				else
-					vscr.Value = vscr.Maximum;
+					vscr.Value = Math.Max( 0, vscr.Maximum - vscr.LargeChange + 1 );
 			}
 		}
 
@@ -698,12 +703,11 @@ namespace DraleRen.Forms.ListViews
 							rind = coll.IndexOf( par );
 						}
 
-						// Check if there are any children...
-						if ( par.Rows.Count > 0 )
+						// Check if there are any children shown...
+						if ( par.IsExpanded && par.Rows.Count > 0 )
 						{
 							// select the first child
 							DataListRow chld = par.Rows[ 0 ];
-							// The first child is entered whether or not its parent is expanded.
 							// The same cell index is used; a target row with fewer cells gives its
 							// last cell instead.
 							if ( chld.Columns == cols )
@@ -733,18 +737,20 @@ namespace DraleRen.Forms.ListViews
 						// Otherwise, move up a parent
 						else if ( rind >= coll.Count - 1 && par != null )
 						{
+							// Climbs past the ancestors that are last among their siblings.
+							DataListRow up = par.Parent;
+							while ( up != null && up.Parent != null && up.Parent.Rows.IndexOf( up ) == up.Parent.Rows.Count - 1 )
+								up = up.Parent;
 							// When the grandparent is missing the dereference throws and the catch
 							// looks among the top-level rows; if that fails too, the selection
 							// stays where it was.
 							try // assume we arent at the deepest parent
 							{
 								// go to the next one of the parent's parent
-								int rind2 = par.Parent.Parent.Rows.IndexOf( par.Parent );
-								// Only one level is climbed: if the parent is also last among its
-								// siblings, nothing changes.
-								if ( rind2 < par.Parent.Parent.Rows.Count - 1 )
+								int rind2 = up.Parent.Rows.IndexOf( up );
+								if ( rind2 < up.Parent.Rows.Count - 1 )
 								{
-									DataListRow nath = par.Parent.Parent.Rows[ rind2 + 1 ];
+									DataListRow nath = up.Parent.Rows[ rind2 + 1 ];
 									if ( nath.Columns == cols )
 										lastSelected = lastPressed = nath.Cells[ cind ];
 									else if ( nath.Cells.Count - 1 < cind )
@@ -757,7 +763,7 @@ namespace DraleRen.Forms.ListViews
 							{
 								try
 								{
-									int rind2 = rows.IndexOf( par.Parent );
+									int rind2 = rows.IndexOf( up );
 									DataListRow next = rows[ rind2 + 1 ];
 									if ( next.Columns == cols )
 										lastSelected = lastPressed = next.Cells[ cind ];
@@ -804,8 +810,9 @@ namespace DraleRen.Forms.ListViews
 						{
 							// go to the previous one in the collection
 							DataListRow crow = coll[ rind - 1 ];
-							// Up moves to the previous sibling itself, not to that sibling's last
-							// descendant.
+							// Up moves to the previous sibling's last shown descendant.
+							while ( crow.IsExpanded && crow.Rows.Count > 0 )
+								crow = crow.Rows[ crow.Rows.Count - 1 ];
 							if ( crow.Columns == cols )
 								lastSelected = lastPressed = crow.Cells[ cind ];
 							else if ( crow.Cells.Count - 1 < cind )
@@ -907,8 +914,7 @@ namespace DraleRen.Forms.ListViews
 		}
 
 		/// <summary>
-		/// Only stops body rows from drawing in DrawRows; EndUpdate does not repaint, so rows
-		/// return on the next paint.
+		/// Only stops body rows from drawing in DrawRows; EndUpdate repaints them.
 		/// </summary>
 		public void BeginUpdate()
 		{
@@ -918,18 +924,21 @@ namespace DraleRen.Forms.ListViews
 		public void EndUpdate()
 		{
 			isUpdating = false;
+			Invalidate();
 		}
 
 		public void CollapseAll()
 		{
 			foreach( DataListRow row in rows )
 				row.CollapseAll();
+			OnResize( null );
 		}
 
 		public void ExpandAll()
 		{
 			foreach( DataListRow row in rows )
 				row.ExpandAll();
+			OnResize( null );
 		}
 
 		//***
@@ -1132,7 +1141,7 @@ namespace DraleRen.Forms.ListViews
 		protected void DrawSign( Graphics g, Rectangle r, Rectangle expanderColumn, int rowBottom, bool expanded, DataListRow row )
 		{
 			Rectangle box = new Rectangle( expanderColumn.Left + ( expanderColumn.Width - 9 ) / 2, rowBottom - ( rowHeight + 9 ) / 2, 8, 8 );
-			if ( !expanderColumn.IntersectsWith( box ) )
+			if ( !showExpanders || !expanderColumn.IntersectsWith( box ) )
 				return;
 
 			g.SetClip( expanderColumn );

@@ -442,7 +442,7 @@ namespace DraleRen.Forms.SideBar
 			else if(borderStyle == (BorderStyleEx.Fixed3D | BorderStyleEx.Raised))
 				ControlPaint.DrawBorder3D(g, r, Border3DStyle.Raised);
 			else if(borderStyle == BorderStyleEx.None)
-				g.DrawRectangle(new Pen(new SolidBrush(Color.Black)),r);
+				g.DrawRectangle(new Pen(new SolidBrush(Color.Black)),r.X,r.Y,r.Width-1,r.Height-1);
 		}
 
 		/// <summary>
