@@ -95,6 +95,8 @@ static class Program
 		}
 		list.EndUpdate();
 		list.ItemActivate += (s, e) => MessageBox.Show("Activated " + list.SelectedItems[0].Text);
+		list.ContextMenu = new ContextMenu(new[] { new MenuItem("List menu") });
+		list.HeaderMenu = new ContextMenu(new[] { new MenuItem("Header menu") });
 		return WithButtons(list,
 			Button("Group by origin", (s, e) => list.Group(6)),
 			Button("Plain list", (s, e) => list.Group(-1)),
@@ -152,6 +154,8 @@ static class Program
 		FlowChartNode end = new FlowChartNode("End", new SizeF(160, 90), new PointF(150, -220));
 		end.Connections.Add(new FlowChartNodeConnection("in", Color.Black, FlowChartNodeSide.Top));
 		end.Connections.Add(new FlowChartNodeConnection("out", Color.Black, FlowChartNodeSide.Bottom));
+		start.Connections.Add(new FlowChartNodeConnection("next", Color.Black, FlowChartNodeSide.Right));
+		end.Connections.Add(new FlowChartNodeConnection("prev", Color.Black, FlowChartNodeSide.Left));
 		start.Connections[0].Links.Add(new FlowChartConnectionLink(Color.DarkBlue, work.Connections[0]));
 		chart.Nodes.AddRange(new FlowChartNode[] { start, work, end });
 		return WithButtons(chart,
@@ -172,6 +176,10 @@ static class Program
 			root.AddChild(node);
 		}
 		map.AddRoot(root);
+		DiagramNode partners = new DiagramNode("Partners", "Companies we work with");
+		for (int i = 1; i <= 2; i++)
+			partners.AddChild(new DiagramNode("Partner " + i, "Reports to us") { LinkDirection = DiagramLinkDirection.Up });
+		map.AddRoot(partners);
 		map.AutoArrange(true);
 		Label status = new Label { Dock = DockStyle.Bottom, Height = 20 };
 		map.NodeClick += (s, e) => status.Text = "Clicked " + e.node.Text;
@@ -281,7 +289,8 @@ static class Program
 		panel.Controls.Add(tree);
 		panel.Controls.Add(path);
 		Control page = WithButtons(panel, Button("Browse for folder", (s, e) =>
-			path.Text = Shell32Browse.BrowseForFolder(CSIDL.PERSONAL, BIF.RETURNONLYFSDIRS, "Choose a folder", tree.Handle)));
+			path.Text = Shell32Browse.BrowseForFolder(CSIDL.PERSONAL, BIF.RETURNONLYFSDIRS, "Choose a folder", tree.Handle)),
+			Button("My Computer", (s, e) => { tree.Nodes.Clear(); ShellOperations.PopulateTree(tree, small, ShellOperations.ShellFolder.MyComputer); }));
 		ShellOperations.PopulateTree(tree, small, ShellOperations.ShellFolder.Desktop);
 		return page;
 	}

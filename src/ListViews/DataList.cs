@@ -444,7 +444,9 @@ namespace DraleRen.Forms.ListViews
 				// overflow to let the last row come into view. Example: 30 rows of 20 is 600; a
 				// 200 high client less a 17 pixel bar, 4 of border and 38 of headers leaves 141;
 				// Maximum = 459 + 100 = 559, and the highest reachable Value is 460.
-				vscr.Maximum = ( ( maxRows * rowHeight ) - ( ClientRectangle.Height - hscr.Height - bdrWid2 - ht ) ) + vscr.LargeChange;
+				// LargeChange reads no larger than the range it is in, so the page set in the
+				// constructor is added as it was set.
+				vscr.Maximum = ( ( maxRows * rowHeight ) - ( ClientRectangle.Height - hscr.Height - bdrWid2 - ht ) ) + rowHeight * 5;
 				// A shorter range keeps the view on rows: Value stays within the reachable part.
 				vscr.Value = Math.Min( vscr.Value, vscr.Maximum - vscr.LargeChange + 1 );
 				vscr.Enabled = true;
@@ -479,7 +481,7 @@ namespace DraleRen.Forms.ListViews
 				{
 					// Same rule as the vertical range: overflow plus LargeChange, so the right
 					// edge of the widest column set can be reached.
-					hscr.Maximum = ( w - ( ClientRectangle.Width - vscr.Width - bdrWid2 ) ) + hscr.LargeChange;
+					hscr.Maximum = ( w - ( ClientRectangle.Width - vscr.Width - bdrWid2 ) ) + 50;
 					hscr.Visible = true;
 					hscr.Parent = this;
 					hscr.Enabled = true;
