@@ -68,11 +68,13 @@ namespace DraleRen.Forms.Tests
 			clicked = null;
 			Ui.Drag(map, new Point(50, 350), new Point(60, 355), new Point(80, 370));
 			Assert.Null(clicked);
+			Ui.Paint(map);
 			Ui.Click(map, 330, 96);
 			Assert.Same(root, clicked);
 			Assert.True(root.IsExpanded);
 
 			map.CenterOnNode(root);
+			Ui.Paint(map);
 			Ui.Click(map, 300, 200);
 			Assert.False(root.IsExpanded);
 		}

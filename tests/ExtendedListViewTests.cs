@@ -130,7 +130,9 @@ namespace DraleRen.Forms.Tests
 
 			list.MultiSelect = true;
 			Ui.Click(list, 150, RowY(0));
+			Ui.Key(list, Keys.ControlKey);
 			Ui.Click(list, 150, RowY(2));
+			Ui.KeyUp(list, Keys.ControlKey);
 			Assert.Equal(2, list.SelectedItems.Count);
 
 			Ui.Move(list, 150, RowY(1));

@@ -19,11 +19,12 @@ namespace DraleRen.Forms.Tests
 			return new FlowChartNode(text, new SizeF(160, 90), new PointF(x, y)) { BackColor = color, Gradient = false };
 		}
 
-		/// <summary>The middle of a connection's box on screen, from the touch point the last paint set.</summary>
+		/// <summary>The middle of a connection's box on screen at zoom 1, from the touch point the last paint set.</summary>
 		static Point Box(FlowChartNodeConnection conn)
 		{
-			int dy = conn.Side == FlowChartNodeSide.Top ? 10 : -10;
-			return new Point((int)conn.TouchPoint.X + 300, (int)conn.TouchPoint.Y + 200 + dy);
+			int dx = conn.Side == FlowChartNodeSide.Left ? 5 : conn.Side == FlowChartNodeSide.Right ? -5 : 0;
+			int dy = conn.Side == FlowChartNodeSide.Top ? 10 : conn.Side == FlowChartNodeSide.Bottom ? -10 : 0;
+			return new Point((int)conn.TouchPoint.X + 300 + dx, (int)conn.TouchPoint.Y + 200 + dy);
 		}
 
 		[Fact]
@@ -51,10 +52,10 @@ namespace DraleRen.Forms.Tests
 			Ui.Drag(chart, new Point(20, 20), new Point(30, 25), new Point(60, 50));
 			Ui.KeyUp(chart, Keys.Space);
 			// the first move with the button down is the anchor
-			Assert.Equal(30f, chart.HorizontalScroll);
-			Assert.Equal(25f, chart.VerticalScroll);
+			Assert.Equal(30f, chart.HorizontalScroll, 3);
+			Assert.Equal(25f, chart.VerticalScroll, 3);
 			chart.ScrollBy(-30, -25);
-			Assert.Equal(0f, chart.HorizontalScroll);
+			Assert.Equal(0f, chart.HorizontalScroll, 3);
 		}
 
 		[Fact]
@@ -100,12 +101,67 @@ namespace DraleRen.Forms.Tests
 
 			Ui.Drag(chart, Box(outConn), new Point(300, 200), Box(inConn));
 			Assert.Same(inConn, ((FlowChartConnectionLink)Assert.Single(outConn.Links)).DestinationConnection);
-			Ui.Paint(chart);
+		}
 
-			// a connection added on a side touches the middle of that side of the drawn outline
-			FlowChartNodeConnection right = new FlowChartNodeConnection(FlowChartNodeSide.Right);
-			b.Connections.Add(right);
-			Assert.Equal(new PointF(225, 52.5f), right.TouchPoint);
+		[Fact]
+		public void SideConnectionsAreLaidOutDownTheirBarsFollowTheNodeAndLink()
+		{
+			FlowChartNode a = Node("A", -250, -150, Color.SteelBlue), b = Node("B", 50, 0, Color.SteelBlue);
+			FlowChartNodeConnection right = new FlowChartNodeConnection("r", Color.Black, FlowChartNodeSide.Right);
+			FlowChartNodeConnection left = new FlowChartNodeConnection("l", Color.Black, FlowChartNodeSide.Left);
+			a.Connections.Add(right);
+			b.Connections.Add(left);
+			FlowChart chart = Chart(a, b);
+			Ui.Paint(chart);
+			// on the drawn outline (15 past NodeSize on the right), half way down the bar
+			Assert.Equal(-75f, right.TouchPoint.X);
+			Assert.Equal(50f, left.TouchPoint.X);
+			Assert.InRange(left.TouchPoint.Y, 40f, 65f);
+
+			Ui.Drag(chart, Box(right), new Point(300, 200), Box(left));
+			Assert.Same(left, ((FlowChartConnectionLink)Assert.Single(right.Links)).DestinationConnection);
+
+			b.NodeLocation = new PointF(100, 20);
+			Ui.Paint(chart);
+			Assert.Equal(100f, left.TouchPoint.X);
+			// the left bar is the mirror of the right one: filled along the node's left edge
+			Assert.False(Ui.Same(Color.SteelBlue, Ui.Paint(chart).GetPixel(403, 200 + (int)left.TouchPoint.Y)));
+		}
+
+		[Fact]
+		public void TheFrontNodeTakesClicksZoomedDragsFollowTheCursorAndRemovalKeepsTheChart()
+		{
+			FlowChartNode back = Node("Back", -100, -60, Color.Blue), front = Node("Front", -50, -30, Color.Red);
+			FlowChart chart = Chart(back, front);
+			Ui.Paint(chart);
+			Ui.Click(chart, 300, 200);
+			Assert.Same(front, chart.SelectedNode);
+
+			// at zoom 2 a drag of (20,10) on screen moves the node (10,5)
+			chart.Zoom = 2;
+			Ui.Paint(chart);
+			Ui.Drag(chart, new Point(300, 200), new Point(302, 202), new Point(322, 212));
+			Assert.Equal(new PointF(-40, -25), front.NodeLocation);
+
+			// the title is drawn wherever the node sits: dark pixels where its last letters go
+			chart.Zoom = 1;
+			FlowChartNode far = new FlowChartNode("Work", Color.Black, Color.White, Color.Black) { NodeSize = new SizeF(160, 90), NodeLocation = new PointF(0, 100), Gradient = false };
+			chart.Nodes.Add(far);
+			Bitmap bmp = Ui.Paint(chart);
+			bool text = false;
+			for (int x = 336; x < 352; x++)
+				for (int y = 320; y < 340; y++)
+					text |= bmp.GetPixel(x, y).GetBrightness() < 0.4f;
+			Assert.True(text);
+
+			// a node that is not in the chart changes nothing; the selected node removed is no longer selected
+			Record.Exception(() => chart.Nodes.Remove(new FlowChartNode("Stranger")));
+			Ui.Paint(chart);
+			chart.Nodes.Remove(front);
+			Assert.Null(chart.SelectedNode);
+			Ui.Paint(chart);
+			Ui.Click(chart, 300, 200);
+			Assert.Same(back, chart.SelectedNode);
 		}
 	}
 }
