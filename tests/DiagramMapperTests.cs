@@ -78,5 +78,63 @@ namespace DraleRen.Forms.Tests
 			Ui.Click(map, 300, 200);
 			Assert.False(root.IsExpanded);
 		}
+
+		static DiagramNode Tree(string name)
+		{
+			DiagramNode root = new DiagramNode(name, name + " root");
+			for (int i = 0; i < 3; i++)
+			{
+				DiagramNode child = new DiagramNode(name + i);
+				child.AddChild(new DiagramNode(name + i + "a"));
+				child.AddChild(new DiagramNode(name + i + "b"));
+				root.AddChild(child);
+			}
+			return root;
+		}
+
+		[Fact]
+		public void OneArrangeCentresEachTreeAndRootsStandApartAlongTheLevels()
+		{
+			DiagramMapper map = new DiagramMapper { Size = new Size(600, 400) };
+			DiagramNode p = Tree("P"), q = Tree("Q");
+			map.AddRoot(p);
+			map.AddRoot(q);
+			map.AutoArrange(true);
+			Assert.Equal(new[] { -288, 0, 288 }, new[] { p[0].Position.X, p[1].Position.X, p[2].Position.X });
+			Assert.True(q.Position.Y > p[0][0].Position.Y + 24);
+
+			map.Vertical = true;
+			map.AutoArrange(false);
+			Assert.True(q.Position.X > p[0][0].Position.X + 120);
+		}
+
+		[Fact]
+		public void ZoomedRootsAreHitAndCentredWhereDrawnAndUpArrowsShow()
+		{
+			DiagramMapper map = Map(out DiagramNode root);
+			DiagramNode clicked = null;
+			map.NodeClick += (s, e) => clicked = e.node;
+			for (int i = 0; i < 3; i++)
+				Ui.Wheel(map, 300, 200, 120);
+			// zoom 1.331: the root's centre (0,-124) is drawn at (300 * 1.331, 76 * 1.331)
+			Ui.Paint(map);
+			Ui.Click(map, 399, 101);
+			Assert.Same(root, clicked);
+
+			clicked = null;
+			map.CenterOnNode(root);
+			Ui.Paint(map);
+			Ui.Click(map, 300, 200);
+			Assert.Same(root, clicked);
+
+			// an Up link's arrow stands below the parent's +/- box: the root's bottom edge is at y 150
+			map = new DiagramMapper { Size = new Size(600, 400) };
+			root = new DiagramNode("R");
+			root.AddChild(new DiagramNode("C") { LinkDirection = DiagramLinkDirection.Up, LinkColor = Color.Red });
+			map.AddRoot(root);
+			map.AutoArrange(true);
+			Color arrow = Ui.Paint(map).GetPixel(302, 158);
+			Assert.True(arrow.R - arrow.G > 60);
+		}
 	}
 }
