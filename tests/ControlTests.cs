@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Windows.Forms;
 using DraleRen.Forms.SideBar;
 using Xunit;
 using SideBarControl = DraleRen.Forms.SideBar.SideBar;
@@ -19,6 +20,11 @@ namespace DraleRen.Forms.Tests
 			Assert.True(b.Children.Contains(child));
 			Assert.False(a.Children.Contains(child));
 			Assert.Equal("tip", b.ToolTipText);
+
+			// added to another item's children, it leaves its parent's
+			a.Children.Add(child);
+			Assert.Same(a, child.Parent);
+			Assert.False(b.Children.Contains(child));
 		}
 
 		[Fact]
@@ -61,6 +67,11 @@ namespace DraleRen.Forms.Tests
 			Ui.Click(bar, 75, 389);
 			Assert.True(tools.Selected);
 			Assert.False(mail.Selected);
+
+			// with no border style, a black frame on every side
+			Bitmap bmp = Ui.Paint(bar);
+			Assert.True(Ui.Same(Color.Black, bmp.GetPixel(149, 200)));
+			Assert.True(Ui.Same(Color.Black, bmp.GetPixel(75, 399)));
 		}
 
 		static Bitmap Solid(Color c)
@@ -108,6 +119,45 @@ namespace DraleRen.Forms.Tests
 		}
 
 		[Fact]
+		public void ImageViewerScrollsHalfTheOverflowEachWayAndFramesTheImageWhereDrawn()
+		{
+			// 200x200 with a 2 pixel border and 17 pixel bars: the view runs from 2 to 181
+			ImageViewer viewer = new ImageViewer { Size = new Size(200, 200), Mode = ImageViewerMode.ColorChannels };
+			viewer.Image = Solid(Color.Blue);
+			HScrollBar h = null;
+			foreach (Control c in viewer.Controls)
+				if (c is HScrollBar)
+					h = (HScrollBar)c;
+
+			// the wheel lays the bars out as the Zoom property does: 160 wide fits, 213 does not
+			viewer.Zoom = 4;
+			Assert.False(h.Visible);
+			for (int i = 0; i < 3; i++)
+				Ui.Wheel(viewer, 100, 100, 120);
+			Assert.True(h.Visible);
+
+			// the frame with its size labels sits on the image
+			viewer.ShowOverlays = true;
+			viewer.Zoom = 1;
+			Color frame = Ui.Paint(viewer).GetPixel(80, 100);
+			Assert.True(frame.R > 200 && frame.B < 80);
+			viewer.ShowOverlays = false;
+
+			// at zoom 10 the image is 400 wide: each end of the bar brings an edge of the image (or its
+			// frame) to the view's edge, with no background beside it
+			viewer.Zoom = 10;
+			int width = h.Width;
+			viewer.Zoom = 10;
+			Assert.Equal(width, h.Width);
+			h.Value = h.Minimum;
+			Bitmap bmp = Ui.Paint(viewer);
+			Assert.False(Ui.Same(SystemColors.AppWorkspace, bmp.GetPixel(3, 100)));
+			h.Value = h.Maximum - h.LargeChange + 1;
+			bmp = Ui.Paint(viewer);
+			Assert.False(Ui.Same(SystemColors.AppWorkspace, bmp.GetPixel(180, 100)));
+		}
+
+		[Fact]
 		public void PaletteViewerDrawsTilesAndEachGridStyle()
 		{
 			// tiles of 10 in rows of 4; with the 3 pixel bevel styles tile 1 starts at x = 15, so
@@ -133,6 +183,12 @@ namespace DraleRen.Forms.Tests
 			palette.GridBorderStyle = GridBorderStyle.Solid;
 			palette.GridBorderColor = Color.Magenta;
 			Assert.True(Ui.Same(Color.Magenta, Ui.Paint(palette).GetPixel(12, 5)));
+
+			// no tile width or no palette: only the background
+			palette.TileWidth = 0;
+			Assert.True(Ui.Same(Color.Silver, Ui.Paint(palette).GetPixel(12, 5)));
+			palette.Palette = null;
+			Assert.True(Ui.Same(Color.Silver, Ui.Paint(palette).GetPixel(12, 5)));
 		}
 
 		[Fact]
@@ -153,6 +209,11 @@ namespace DraleRen.Forms.Tests
 			Assert.False(Ui.Same(Color.Green, bmp.GetPixel(110, 10)));
 			simple.Value = 500;
 			Assert.Equal(100, simple.Value);
+			simple.Value = 80;
+			simple.Maximum = 50;
+			Assert.Equal(50, simple.Value);
+			simple.Minimum = 60;
+			Assert.Equal(60, simple.Value);
 		}
 	}
 }

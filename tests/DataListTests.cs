@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 using DraleRen.Forms.ListViews;
@@ -101,6 +102,81 @@ namespace DraleRen.Forms.Tests
 			Ui.Key(data, Keys.Enter);
 			Assert.Equal("#1", data.Rows[0].Cells[0].Text);
 			Assert.Equal("Bill;", edited);
+		}
+
+		/// <summary>Five orders of three lines each, all collapsed: 20 rows when expanded, 7 fit.</summary>
+		static DataList FiveOrders(bool signs)
+		{
+			DataList data = new DataList { ShowExpanders = signs };
+			DataListColumnCollection cols = new DataListColumnCollection();
+			cols.Add(new DataListColumn("Order", 80));
+			cols.Add(new DataListColumn("Customer", 100));
+			data.ColumnSet.Add(cols);
+			for (int i = 1; i <= 5; i++)
+			{
+				DataListRow order = Row(0, new DataListCell("#" + i), new DataListCell("c" + i));
+				for (int j = 1; j <= 3; j++)
+					order.Rows.Add(Row(0, new DataListCell(i + "." + j), new DataListCell("x")));
+				data.Rows.Add(order);
+			}
+			return data;
+		}
+
+		[Fact]
+		public void TheScrollRangeFollowsTheRowsAsShownAndTheWheelStopsAtTheLast()
+		{
+			DataList data = FiveOrders(true);
+			// collapsed, the five orders fit: the wheel scrolls nothing
+			Ui.Wheel(data, 100, 100, -120);
+			Assert.Equal("#1", CellAt(data, 60, RowY(0)).Text);
+
+			// expanded, the last line comes to rest above the bottom edge
+			data.ExpandAll();
+			for (int i = 0; i < 10; i++)
+				Ui.Wheel(data, 100, 100, -120);
+			Assert.Equal("5.3", CellAt(data, 60, 170).Text);
+
+			data.CollapseAll();
+			Assert.Equal("#1", CellAt(data, 60, RowY(0)).Text);
+			Ui.Click(data, 9, RowY(1));
+			Assert.Equal("2.1", CellAt(data, 60, RowY(2)).Text);
+			// eight rows shown now: the wheel scrolls by the one that does not fit
+			Ui.Wheel(data, 100, 100, -120);
+			Assert.Equal("#2", CellAt(data, 60, RowY(0)).Text);
+		}
+
+		[Fact]
+		public void KeysWalkTheShownRowsAndEmptySpaceOrAHiddenSignSelectsNothing()
+		{
+			DataList data = FiveOrders(true);
+			Assert.Equal("#1", CellAt(data, 60, RowY(0)).Text);
+			Ui.Key(data, Keys.Down);
+			Assert.Equal("#2", data.SelectedCell.Text);
+			data.Rows[0].Expand();
+			Ui.Key(data, Keys.Up);
+			Assert.Equal("1.3", data.SelectedCell.Text);
+			Ui.Key(data, Keys.Down);
+			Assert.Equal("#2", data.SelectedCell.Text);
+
+			// beyond the last column is no cell
+			Assert.Null(CellAt(data, 250, RowY(0)));
+
+			// without expanders no sign is drawn over the first cell or clicked
+			DataList plain = FiveOrders(false), leaf = FiveOrders(false);
+			leaf.Rows[0].Rows.Clear();
+			Bitmap a = Ui.Paint(plain), b = Ui.Paint(leaf);
+			for (int x = 0; x < 40; x++)
+				for (int y = 40; y < 60; y++)
+					Assert.Equal(b.GetPixel(x, y), a.GetPixel(x, y));
+			Ui.Click(plain, 9, RowY(0));
+			Assert.False(plain.Rows[0].IsExpanded);
+
+			int repaints = 0;
+			IntPtr handle = data.Handle;
+			data.Invalidated += (s, e) => repaints++;
+			data.BeginUpdate();
+			data.EndUpdate();
+			Assert.Equal(1, repaints);
 		}
 	}
 }

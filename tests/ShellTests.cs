@@ -74,5 +74,14 @@ namespace DraleRen.Forms.Tests
 			Assert.Equal(6, list.Items[3].ImageIndex);
 			Assert.Equal(Path.Combine(home, "a.png"), ShellOperations.GetFilePath(list.Items[3]));
 		}
+
+		[Fact]
+		public void MyComputerShowsTheFolderThatHoldsEverything()
+		{
+			TreeView tree = new TreeView();
+			ShellOperations.PopulateTree(tree, Images(), ShellOperations.ShellFolder.MyComputer);
+			Assert.Equal("/", ((TreeNode)Assert.Single(tree.Nodes)).Text);
+			Assert.Equal("/", ShellOperations.GetFilePath(tree.Nodes[0]));
+		}
 	}
 }
