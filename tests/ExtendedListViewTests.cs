@@ -200,5 +200,137 @@ namespace DraleRen.Forms.Tests
 			Assert.Empty(list.Columns);
 			Ui.Paint(list);
 		}
+
+		[Fact]
+		public void SelectionTakesCtrlAndShiftAndFollowsItsItemsThroughSortsAndRemovals()
+		{
+			ExtendedListView list = Fruit();
+			list.MultiSelect = true;
+			foreach (int r in new[] { 0, 0, 0, 1 })
+				Ui.Click(list, 150, RowY(r));
+			Assert.Equal("apple", ((ExtendedListItem)Assert.Single(list.SelectedItems)).Text);
+			Ui.Key(list, Keys.ControlKey);
+			Ui.Click(list, 150, RowY(2));
+			Assert.Equal(2, list.SelectedItems.Count);
+			Ui.Click(list, 150, RowY(2));
+			Ui.KeyUp(list, Keys.ControlKey);
+			Assert.Equal(new[] { 1 }, list.SelectedIndecies);
+			Ui.Click(list, 150, RowY(0));
+			Ui.Key(list, Keys.ShiftKey);
+			Ui.Click(list, 150, RowY(2));
+			Ui.KeyUp(list, Keys.ShiftKey);
+			Assert.Equal(new[] { 0, 1, 2 }, list.SelectedIndecies);
+			Ui.Key(list, Keys.Up);
+			Assert.Equal(new[] { 1 }, list.SelectedIndecies);
+
+			// the bottom pixel of a row is still that row
+			Ui.Click(list, 150, 43);
+			Assert.Equal(0, list.SelectedIndex);
+
+			// by Qty pear moves to the second row and stays selected
+			Ui.Click(list, 130, 12);
+			Assert.Equal(0, list.SelectedIndex);
+			Assert.Equal("pear", list.SelectedItems[0].Text);
+			Ui.Key(list, Keys.Down);
+			Assert.Equal("fig", list.SelectedItems[0].Text);
+
+			// removing another item keeps the selection on its item; removing it empties it
+			list.Items.Remove(list.Items[1]);
+			Assert.Equal("fig", list.SelectedItems[0].Text);
+			list.Items.Remove(list.Items[1]);
+			Assert.Empty(list.SelectedItems);
+			list.Items.Remove(new ExtendedListItem("stranger"));
+			Assert.Equal("pear", Shown(list));
+		}
+
+		[Fact]
+		public void GroupedRowsAreHitKeyedScrolledAndRebuiltAsDrawn()
+		{
+			// by Qty: heading 1, a, c, heading 2, b
+			ExtendedListView list = List(new object[] { "a", 1 }, new object[] { "b", 2 }, new object[] { "c", 1 });
+			list.Group(1);
+			Ui.Click(list, 150, RowY(0));
+			Assert.Equal(-1, list.SelectedIndex);
+			Ui.Click(list, 150, RowY(2));
+			Assert.Equal("c", list.SelectedItems[0].Text);
+			Ui.Key(list, Keys.Down);
+			Assert.Equal("b", list.SelectedItems[0].Text);
+			Ui.Key(list, Keys.Up);
+			Assert.Equal("c", list.SelectedItems[0].Text);
+
+			// added and removed items take their places under the headings
+			list.Items.Add(new ExtendedListItem("d") { SubItems = { new ExtendedListSubItem("d"), new ExtendedListSubItem(2) } });
+			Ui.Click(list, 150, RowY(5));
+			Assert.Equal("d", list.SelectedItems[0].Text);
+			// without a, b comes first: heading 2, b, d, heading 1, c
+			list.Items.Remove(list.Items[0]);
+			Ui.Click(list, 150, RowY(4));
+			Assert.Equal("c", list.SelectedItems[0].Text);
+			Ui.Paint(list);
+
+			// 20 items in 3 groups take 23 lines, 13 fit: End brings the last in
+			for (int i = 0; i < 17; i++)
+				list.Items.Add(new ExtendedListItem("e" + i) { SubItems = { new ExtendedListSubItem("e" + i), new ExtendedListSubItem(3) } });
+			Ui.Key(list, Keys.End);
+			Ui.Click(list, 150, 268);
+			Assert.Equal("e16", list.SelectedItems[0].Text);
+
+			list.Items.Clear();
+			Ui.Paint(list);
+			Assert.Empty(list.SelectedItems);
+		}
+
+		class ByLength : System.Collections.IComparer
+		{
+			public int Compare(object a, object b) => ((string)a).Length.CompareTo(((string)b).Length);
+		}
+
+		/// <summary>The pixels of the first row of a one-column list showing value as the format makes it.</summary>
+		static Bitmap Cell(TextFormat format, ItemAlignment alignment, object value)
+		{
+			ExtendedListView list = new ExtendedListView { Size = new Size(300, 60) };
+			list.Columns.Add(new ExtendedListColumn { Text = "V", Width = 200, Format = format, Alignment = alignment });
+			list.Items.Add(new ExtendedListItem("x") { SubItems = { new ExtendedListSubItem(value) } });
+			return Ui.Paint(list).Clone(new Rectangle(2, 24, 200, 20), System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+		}
+
+		static bool SamePixels(Bitmap a, Bitmap b)
+		{
+			for (int x = 0; x < a.Width; x++)
+				for (int y = 0; y < a.Height; y++)
+					if (a.GetPixel(x, y) != b.GetPixel(x, y))
+						return false;
+			return true;
+		}
+
+		[Fact]
+		public void SortsFormatsDragsAndClearsAsTheirColumnsAndCollectionsSay()
+		{
+			ExtendedListView list = Fruit();
+			list.Sort();
+			Assert.Equal("pear,apple,fig", Shown(list));
+			list.Columns[0].SortStyle = SortStyle.Custom;
+			list.Columns[0].Comparer = new ByLength();
+			Ui.Click(list, 50, 12);
+			Assert.Equal("fig,pear,apple", Shown(list));
+
+			// a brisk drag: the first move after the press is already over the first column
+			Ui.Drag(list, new Point(210, 12), new Point(50, 12), new Point(45, 12));
+			int clicked = -1;
+			list.ColumnClick += (s, e) => clicked = e.Column;
+			Ui.Click(list, 50, 12);
+			Assert.Equal(2, clicked);
+
+			Assert.True(SamePixels(Cell(TextFormat.Generic, ItemAlignment.Right, "0.000000123"), Cell(TextFormat.DecimalMax, ItemAlignment.Left, 0.000000123)));
+			Assert.True(SamePixels(Cell(TextFormat.Generic, ItemAlignment.Right, "1.2345678901234567"), Cell(TextFormat.DecimalMax, ItemAlignment.Left, 1.2345678901234567m)));
+			Assert.True(SamePixels(Cell(TextFormat.Generic, ItemAlignment.Right, "1.50"), Cell(TextFormat.Decimal2, ItemAlignment.Left, 1.5m)));
+			Assert.True(SamePixels(Cell(TextFormat.Generic, ItemAlignment.Right, "1.500000"), Cell(TextFormat.Decimal6, ItemAlignment.Left, 1.5m)));
+
+			int repaints = 0;
+			IntPtr handle = list.Handle;
+			list.Invalidated += (s, e) => repaints++;
+			list.Items.Clear();
+			Assert.True(repaints > 0);
+		}
 	}
 }
