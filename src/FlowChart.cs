@@ -1061,54 +1061,30 @@ namespace DraleRen.Forms
 
 							break;
 
-						// Left and Right connections are laid out down their bars.
+						// Left and Right connections are laid out down their bars, as Top and Bottom
+						// are along theirs.
 						case FlowChartNodeSide.Left:
-
-							if(connCounts[2] > 0 && !collapsed[2])
-							{
-								int hgt = (int) lefr.Height / connCounts[2];
-
-								Rectangle r2 = Rectangle.FromLTRB(
-									lefr.Left,
-									lefr.Top + hgt * renderedConns[2],
-									lefr.Right,
-									lefr.Top + hgt * renderedConns[2] + hgt);
-
-								this.RenderConnectionBox(g,r2,conn);
-
-								conn.TouchPoint = new PointF(r2.Left,r2.Top + r2.Height / 2);
-
-								renderedConns[2]++;
-							}
-							else
-							{
-								conn.TouchPoint = new PointF(lefr.Left,lefr.Top + lefr.Height / 2);
-							}
-
-							break;
-
 						case FlowChartNodeSide.Right:
 
-							if(connCounts[3] > 0 && !collapsed[3])
+							int side = (conn.Side == FlowChartNodeSide.Left) ? 2 : 3;
+							Rectangle bar = (side == 2) ? lefr : rigr;
+
+							if(connCounts[side] > 0 && !collapsed[side])
 							{
-								int hgt = (int) rigr.Height / connCounts[3];
+								int hgt = (int) bar.Height / connCounts[side];
 
-								Rectangle r2 = Rectangle.FromLTRB(
-									rigr.Left,
-									rigr.Top + hgt * renderedConns[3],
-									rigr.Right,
-									rigr.Top + hgt * renderedConns[3] + hgt);
+								bar = Rectangle.FromLTRB(
+									bar.Left,
+									bar.Top + hgt * renderedConns[side],
+									bar.Right,
+									bar.Top + hgt * renderedConns[side] + hgt);
 
-								this.RenderConnectionBox(g,r2,conn);
+								this.RenderConnectionBox(g,bar,conn);
 
-								conn.TouchPoint = new PointF(r2.Right,r2.Top + r2.Height / 2);
-
-								renderedConns[3]++;
+								renderedConns[side]++;
 							}
-							else
-							{
-								conn.TouchPoint = new PointF(rigr.Right,rigr.Top + rigr.Height / 2);
-							}
+
+							conn.TouchPoint = new PointF((side == 2) ? bar.Left : bar.Right,bar.Top + bar.Height / 2);
 
 							break;
 					}
@@ -1261,17 +1237,28 @@ namespace DraleRen.Forms
 					Pen pw = new Pen(Color.FromArgb(128,Color.White),1);
 					Pen pb = new Pen(Color.FromArgb(128,Color.Black),1);
 
-					// The dividers split the bar's width into count equal parts. Example: a
+					// The dividers split the bar's width into count equal parts, or for the Left and
+					// Right bars their height, as the connections are laid out. Example: a
 					// 120-pixel bar with 3 connections gets lines at 40 and 80.
-					int wid = r2.Width / count;
+					bool down = (side == FlowChartNodeSide.Left || side == FlowChartNodeSide.Right);
+					int wid = (down ? r2.Height : r2.Width) / count;
 
 					// draw out dividers
 					for(int i = 0; i < count - 1; i++)
 					{
 						int x = r2.Left + wid * (i + 1);
+						int y = r2.Top + wid * (i + 1);
 
-						g.DrawLine(pb,x,r2.Top,x,r2.Bottom);
-						g.DrawLine(pw,x + 1,r2.Top,x + 1,r2.Bottom);
+						if(down)
+						{
+							g.DrawLine(pb,r2.Left,y,r2.Right,y);
+							g.DrawLine(pw,r2.Left,y + 1,r2.Right,y + 1);
+						}
+						else
+						{
+							g.DrawLine(pb,x,r2.Top,x,r2.Bottom);
+							g.DrawLine(pw,x + 1,r2.Top,x + 1,r2.Bottom);
+						}
 					}
 				}
 
