@@ -25,8 +25,8 @@ namespace DraleRen.Forms
 		private Font							m_font;
 		private FlowChartNodeSide				m_side;
 		/// <summary>
-		/// No constructor sets this, so it starts at (0, 0) until the chart paints the owner node
-		/// or the setter assigns it.
+		/// No constructor sets this, so it starts at (0, 0) until SetTouch or the setter assigns
+		/// it.
 		/// </summary>
 		private PointF							m_touchPoint;
 
@@ -146,11 +146,33 @@ namespace DraleRen.Forms
 		#region Internal Methods
 
 		/// <summary>
-		/// The chart lays the touch point out each time it paints the owner node, so nothing is
-		/// worked out here.
+		/// Puts the touch point in the middle of the owner node's side, on the outline as the
+		/// chart draws it (15 pixels past NodeSize on the right and bottom), until the chart lays
+		/// it out when it paints the node; a link to a node not yet painted ends there.
 		/// </summary>
 		internal void SetTouch()
 		{
+			RectangleF r = new RectangleF(owner.NodeLocation, owner.NodeSize);
+			r.Width += 15;
+			r.Height += 15;
+
+			switch (m_side)
+			{
+				case FlowChartNodeSide.Top:
+					m_touchPoint = new PointF(r.Left + r.Width / 2, r.Top);
+					break;
+				case FlowChartNodeSide.Bottom:
+					m_touchPoint = new PointF(r.Left + r.Width / 2, r.Bottom);
+					break;
+				case FlowChartNodeSide.Left:
+					m_touchPoint = new PointF(r.Left, r.Top + r.Height / 2);
+					break;
+				case FlowChartNodeSide.Right:
+					m_touchPoint = new PointF(r.Right, r.Top + r.Height / 2);
+					break;
+			}
+
+			OnTouchPointChanged();
 		}
 
 		#endregion

@@ -101,6 +101,11 @@ namespace DraleRen.Forms.Tests
 
 			Ui.Drag(chart, Box(outConn), new Point(300, 200), Box(inConn));
 			Assert.Same(inConn, ((FlowChartConnectionLink)Assert.Single(outConn.Links)).DestinationConnection);
+
+			// until its node is painted, a connection touches the middle of its side of the outline
+			FlowChartNodeConnection right = new FlowChartNodeConnection(FlowChartNodeSide.Right);
+			b.Connections.Add(right);
+			Assert.Equal(new PointF(225, 52.5f), right.TouchPoint);
 		}
 
 		[Fact]
