@@ -283,7 +283,7 @@ static class Program
 			path.Text = ShellOperations.GetFilePath(e.Node);
 			ShellOperations.PopulateList(list, large, small, path.Text, true);
 		};
-		list.ItemActivate += (s, e) => path.Text = ShellOperations.GetFilePath(list.SelectedItems[0]);
+		list.ItemActivate += (s, e) => { if (list.SelectedItems.Count > 0) path.Text = ShellOperations.GetFilePath(list.SelectedItems[0]); };
 		Panel panel = new Panel();
 		panel.Controls.Add(list);
 		panel.Controls.Add(tree);
