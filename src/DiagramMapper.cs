@@ -382,12 +382,16 @@ namespace DraleRen.Forms
 
 		public void RemoveRootAt(int index)
 		{
+			DiagramNode node = (DiagramNode)rootNodes[index];
+			node.Collapsed -= new EventHandler(rootNodes_OnCollapsed);
+			node.Expanded -= new EventHandler(rootNodes_OnExpanded);
 			rootNodes.RemoveAt(index);
 			Invalidate();
 		}
 		public void Clear()
 		{
-			rootNodes.Clear();
+			while(rootNodes.Count > 0)
+				RemoveRootAt(0);
 			Invalidate();
 		}
 
@@ -411,21 +415,18 @@ namespace DraleRen.Forms
 		public void CenterOnNode(DiagramNode node)
 		{
 			Point c = new Point((int)((node.Position.X + ofsx) * m_zoom) - ofsx, (int)((node.Position.Y + ofsy) * m_zoom) - ofsy);
-			if (!m_vertical)
+			// Assigning Value outside Minimum..Maximum makes ScrollBar throw, so the range is
+			// widened first, in both layouts. The extra margin is two node widths beyond the node.
+			if (c.X < hscr.Minimum || c.X > hscr.Maximum)
 			{
-				// Assigning Value outside Minimum..Maximum makes ScrollBar throw, so the range is
-				// widened first. The extra margin is two node widths beyond the node.
-				if (c.X < hscr.Minimum || c.X > hscr.Maximum)
-				{
-					hscr.Minimum = -(Math.Abs(c.X) + nodeWidth * 2);
-					hscr.Maximum = Math.Abs(c.X) + nodeWidth * 2;
-				}
+				hscr.Minimum = -(Math.Abs(c.X) + nodeWidth * 2);
+				hscr.Maximum = Math.Abs(c.X) + nodeWidth * 2;
+			}
 
-				if (c.Y < vscr.Minimum || c.Y > vscr.Maximum)
-				{
-					vscr.Minimum = -(Math.Abs(c.Y) + nodeWidth * 2);
-					vscr.Maximum = Math.Abs(c.Y) + nodeWidth * 2;
-				}
+			if (c.Y < vscr.Minimum || c.Y > vscr.Maximum)
+			{
+				vscr.Minimum = -(Math.Abs(c.Y) + nodeWidth * 2);
+				vscr.Maximum = Math.Abs(c.Y) + nodeWidth * 2;
 			}
 			hscr.Value = c.X;
 			vscr.Value = c.Y;
@@ -511,10 +512,11 @@ namespace DraleRen.Forms
 				vscr.Minimum = -(width * nodeHeight * 2 + nodeHeight * 2);
 				vscr.Maximum = -vscr.Minimum;
 			}
-			else if(width/2 > hscr.Maximum)
+			else if(width * (nodeWidth + 24) / 2 > hscr.Maximum)
 			{
-				hscr.Minimum = -width;
-				hscr.Maximum = width;
+				// width counts node slots of nodeWidth + 24 px; the range is in pixels.
+				hscr.Minimum = -width * (nodeWidth + 24);
+				hscr.Maximum = width * (nodeWidth + 24);
 			}
 			else
 			{
@@ -549,18 +551,18 @@ namespace DraleRen.Forms
 			// nice bg graphics
 			if(bgGrad)
 			{
-				LinearGradientBrush backBrush = new LinearGradientBrush(r, ColorTools.CalculateColor(BackColor, Color.White, 192), ColorTools.CalculateColor(BackColor, Color.Black, 192), LinearGradientMode.ForwardDiagonal);
-				g.FillRectangle(backBrush, r);
+				using (LinearGradientBrush backBrush = new LinearGradientBrush(r, ColorTools.CalculateColor(BackColor, Color.White, 192), ColorTools.CalculateColor(BackColor, Color.Black, 192), LinearGradientMode.ForwardDiagonal))
+					g.FillRectangle(backBrush, r);
 			}
 			else // normal, solid bg
 			{
-				g.FillRectangle(new SolidBrush(SystemColors.Control), r);
+				g.FillRectangle(bgBrush, r);
 			}
 		}
 
 		protected virtual void DrawBorder(Graphics g, Rectangle r)
 		{
-			g.FillRectangle(new SolidBrush(SystemColors.Control), Size.Width - vscr.Width, Size.Height - hscr.Height, vscr.Width, hscr.Height);
+			g.FillRectangle(SystemBrushes.Control, Size.Width - vscr.Width, Size.Height - hscr.Height, vscr.Width, hscr.Height);
 		}
 
 		protected virtual void DrawLinks(Graphics g, Rectangle r)
@@ -644,9 +646,9 @@ namespace DraleRen.Forms
 					if (child.LinkDirection == DiagramLinkDirection.Down)
 					{
 						// The arrowhead is drawn at the end point, then the line end is pulled
-						// back 4 px so the curve does not cover the arrow tip.
+						// back 4 px to the left so the curve does not cover the arrow tip.
 						PaintArrow(g, v, child.LinkColor, 3);
-						v.Offset(0, -4);
+						v.Offset(-4, 0);
 					}
 					else if (child.LinkDirection == DiagramLinkDirection.Up)
 					{
@@ -657,10 +659,11 @@ namespace DraleRen.Forms
 						s.Offset(4, -3);
 					}
 
-					Pen p = new Pen(new SolidBrush(child.LinkColor), 1);
-					p.DashStyle = child.LinkStyle;
-
-					g.DrawBezier(p, s, t, u, v);
+					using (Pen p = new Pen(child.LinkColor, 1))
+					{
+						p.DashStyle = child.LinkStyle;
+						g.DrawBezier(p, s, t, u, v);
+					}
 				}
 				else
 				{
@@ -691,10 +694,11 @@ namespace DraleRen.Forms
 						s.Offset(0, 4);
 					}
 
-					Pen p = new Pen(new SolidBrush(child.LinkColor), 1);
-					p.DashStyle = child.LinkStyle;
-
-					g.DrawBezier(p, s, t, u, v);
+					using (Pen p = new Pen(child.LinkColor, 1))
+					{
+						p.DashStyle = child.LinkStyle;
+						g.DrawBezier(p, s, t, u, v);
+					}
 				}
 			}
 		}
@@ -702,7 +706,7 @@ namespace DraleRen.Forms
 		private void PaintArrow(Graphics g, Point pt, Color color, int dir)
 		{
 			// 0 = down, 1 = up, 2 = left end, 3 = right end
-			Pen p = new Pen(new SolidBrush(color), 1);
+			using (Pen p = new Pen(color, 1))
 			if(dir == 1)
 			{
 				g.DrawLine(p, pt, pt);
@@ -778,22 +782,22 @@ namespace DraleRen.Forms
 				{
 					if(nodeShine) // draw shiny flat node
 					{
-						g.FillRectangle(new SolidBrush(ColorTools.CalculateColor(node.BackColor, Color.Black, 192)), otherRect);
+						using (Brush b = new SolidBrush(ColorTools.CalculateColor(node.BackColor, Color.Black, 192))) g.FillRectangle(b, otherRect);
 
 						Rectangle otherBottomRect = new Rectangle(x + 1, y + height - 5, width - 2, 5);
 						Rectangle otherBottomRectv = otherBottomRect;
 						otherBottomRectv.Inflate(0, 1);
 
-						g.FillRectangle(new LinearGradientBrush(otherBottomRectv, ColorTools.CalculateColor(node.BackColor, Color.Black, 192), ColorTools.CalculateColor(node.BackColor, Color.White, 192), LinearGradientMode.ForwardDiagonal), otherBottomRect);
+						using (Brush b = new LinearGradientBrush(otherBottomRectv, ColorTools.CalculateColor(node.BackColor, Color.Black, 192), ColorTools.CalculateColor(node.BackColor, Color.White, 192), LinearGradientMode.ForwardDiagonal)) g.FillRectangle(b, otherBottomRect);
 					}
 					else // draw flat solid node
 					{
-						g.FillRectangle(new SolidBrush(node.BackColor), otherRect);
+						using (Brush b = new SolidBrush(node.BackColor)) g.FillRectangle(b, otherRect);
 					}
 				}
 				else // draw blended gradient node...
 				{
-					g.FillRectangle(new LinearGradientBrush(otherRect, ColorTools.CalculateColor(node.BackColor, Color.White, 192), ColorTools.CalculateColor(node.BackColor, Color.Black, 192), LinearGradientMode.ForwardDiagonal), otherRect);
+					using (Brush b = new LinearGradientBrush(otherRect, ColorTools.CalculateColor(node.BackColor, Color.White, 192), ColorTools.CalculateColor(node.BackColor, Color.Black, 192), LinearGradientMode.ForwardDiagonal)) g.FillRectangle(b, otherRect);
 				}
 
 				// draw shine
@@ -804,12 +808,12 @@ namespace DraleRen.Forms
 					Rectangle shineTopRectv = shineTopRect;
 					shineTopRectv.Inflate(0, 1);
 
-					g.FillRectangle(new LinearGradientBrush(shineTopRectv, Color.FromArgb(255, Color.White), Color.FromArgb(96, Color.White), LinearGradientMode.ForwardDiagonal), shineTopRect);
+					using (Brush b = new LinearGradientBrush(shineTopRectv, Color.FromArgb(255, Color.White), Color.FromArgb(96, Color.White), LinearGradientMode.ForwardDiagonal)) g.FillRectangle(b, shineTopRect);
 				}
-				g.DrawLines(new Pen(new SolidBrush(((lastNodeHit == node || lastNodeSel == node) ? Color.DarkRed : Color.Black)), 1), new Point[9] {new Point(x + 2, y), new Point(x + width - 2, y), new Point(x + width, y + 2), new Point(x + width, y + height - 2), new Point(x + width - 2, y + height), new Point(x + 2, y + height), new Point(x, y + height - 2), new Point(x, y + 2), new Point(x + 2, y)});
+				using (Pen p = new Pen(((lastNodeHit == node || lastNodeSel == node) ? Color.DarkRed : Color.Black), 1)) g.DrawLines(p, new Point[9] {new Point(x + 2, y), new Point(x + width - 2, y), new Point(x + width, y + 2), new Point(x + width, y + height - 2), new Point(x + width - 2, y + height), new Point(x + 2, y + height), new Point(x, y + height - 2), new Point(x, y + 2), new Point(x + 2, y)});
 
-				ph = new Pen(new SolidBrush(ColorTools.CalculateColor(Color.White, node.BackColor, 192)), 1);
-				pd = new Pen(new SolidBrush(ColorTools.CalculateColor(Color.Black, node.BackColor, 96)), 1);
+				ph = new Pen(ColorTools.CalculateColor(Color.White, node.BackColor, 192), 1);
+				pd = new Pen(ColorTools.CalculateColor(Color.Black, node.BackColor, 96), 1);
 
 				g.DrawLine(ph, new Point(x + 2, y + 1), new Point(x + width - 2, y + 1));
 				g.DrawLine(ph, new Point(x + 1, y + height - 2), new Point(x + 1, y + 2));
@@ -817,14 +821,15 @@ namespace DraleRen.Forms
 				g.DrawLine(pd, new Point(x + width - 1, y + 2), new Point(x + width - 1, y + height - 2));
 				g.DrawLine(pd, new Point(x + width - 2, y + height - 1), new Point(x + 2, y + height - 1));
 
-				phl = new Pen(new SolidBrush(ColorTools.CalculateColor(Color.White, node.BackColor, 96)), 1);
-				pdl = new Pen(new SolidBrush(ColorTools.CalculateColor(Color.Black, node.BackColor, 32)), 1);
+				phl = new Pen(ColorTools.CalculateColor(Color.White, node.BackColor, 96), 1);
+				pdl = new Pen(ColorTools.CalculateColor(Color.Black, node.BackColor, 32), 1);
 
 				g.DrawLine(phl, new Point(x + 3, y + 2), new Point(x + width - 3, y + 2));
 				g.DrawLine(phl, new Point(x + 2, y + height - 3), new Point(x + 2, y + 3));
 
 				g.DrawLine(pdl, new Point(x + width - 2, y + 3), new Point(x + width - 2, y + height - 3));
 				g.DrawLine(pdl, new Point(x + width - 3, y + height - 2), new Point(x + 3, y + height - 2));
+				ph.Dispose(); pd.Dispose(); phl.Dispose(); pdl.Dispose();
 
 
 				int textX = x + 4;
@@ -834,11 +839,12 @@ namespace DraleRen.Forms
 				if(node.Icon != null)
 				{
 					g.DrawIcon(node.Icon, new Rectangle(x + 4, y + 4, 16, 16));
-					// With an icon, the text moves right past the 16 px icon plus 4 px of spacing.
+					// With an icon, the text moves right past the 16 px icon plus 4 px of spacing,
+					// and is as much narrower.
 					textX += 20;
-					textR = new RectangleF(textX, y + (height / 2) - (Font.Height / 2), width - 8, 14);
+					textR = new RectangleF(textX, y + (height / 2) - (Font.Height / 2), width - 28, 14);
 				}
-				g.DrawString(FitStrInRect(g, textR.Width, node.Text), Font, new SolidBrush(node.ForeColor), textR, StringFormat.GenericTypographic);
+				using (Brush b = new SolidBrush(node.ForeColor)) g.DrawString(FitStrInRect(g, textR.Width, node.Text), Font, b, textR, StringFormat.GenericTypographic);
 				// The expand box is a 9x9 square placed on the edge facing the children. In
 				// vertical mode that is the right edge, otherwise the bottom. The vertical stroke
 				// of the plus is drawn only when collapsed, so an expanded node shows a minus.
@@ -881,6 +887,7 @@ namespace DraleRen.Forms
 
 					if(!node.IsExpanded)
 						g.DrawLine(bpen, xcor + 4, ycor + 2, xcor + 4, ycor + 6);
+					ppen.Dispose(); spen.Dispose(); bpen.Dispose(); gbrush.Dispose();
 				}
 			}
 		}
@@ -902,6 +909,7 @@ namespace DraleRen.Forms
 			region.Transform(m_matrix);
 			// find the bounding rectangle...
 			RectangleF tr = region.GetBounds(g);
+			region.Dispose();
 
 			if (n != null)
 				n.tranRect = Rectangle.Round(tr);

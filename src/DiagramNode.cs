@@ -352,6 +352,9 @@ namespace DraleRen.Forms
 				}
 				
 				children.Remove (index);
+				// The last child gone lowers height again, as the first one raised it.
+				if (children.Count == 0)
+					DecHeight ();
 				return clone;
 			}
 			else
@@ -400,6 +403,7 @@ namespace DraleRen.Forms
 					expanded = true;
 					UpdateParentWidth ();
 					UpdateParentVWidth ();
+					OnExpanded ();
 				}
 			}
 		}
@@ -421,6 +425,7 @@ namespace DraleRen.Forms
 					expanded = false;
 					UpdateParentWidth ();
 					UpdateParentVWidth ();
+					OnCollapsed ();
 				}
 			}
 		}
@@ -520,11 +525,10 @@ namespace DraleRen.Forms
 							hwidth += child.Width ();
 					}
 				} else if (children.Count == 1) {
-					// A single child adds nothing unless it is wider than 1. That leaves hwidth 0,
-					// which Width reports as 1.
+					// A single child counts its own width, as AddChild adds it, so a second child
+					// added later makes 2.
 					DiagramNode child = (DiagramNode) children [0];
-					if (child.Width () > 1)
-						hwidth = child.Width ();
+					hwidth = child.Width ();
 				}
 
 				UpdateParentWidth ();
@@ -551,8 +555,7 @@ namespace DraleRen.Forms
 					}
 				} else if (children.Count == 1) {
 					DiagramNode child = (DiagramNode) children [0];
-					if (child.VWidth () > 1)
-						vwidth = child.VWidth ();
+					vwidth = child.VWidth ();
 				}
 
 				UpdateParentVWidth ();

@@ -136,5 +136,35 @@ namespace DraleRen.Forms.Tests
 			Color arrow = Ui.Paint(map).GetPixel(302, 158);
 			Assert.True(arrow.R - arrow.G > 60);
 		}
+
+		[Fact]
+		public void ExpandAndCollapseAreRaisedAndALaterSecondChildGetsItsOwnColumn()
+		{
+			DiagramMapper map = new DiagramMapper { Size = new Size(600, 400), Vertical = true };
+			DiagramNode root = new DiagramNode("R"), one = new DiagramNode("One");
+			one.AddChild(new DiagramNode("Leaf"));
+			root.AddChild(one);
+			map.AddRoot(root);
+			map.AutoArrange(true);
+			int raised = 0;
+			root.Expanded += (s, e) => raised++;
+			root.Collapsed += (s, e) => raised += 10;
+			root.Collapse();
+			root.Expand();
+			Assert.Equal(11, raised);
+
+			root.AddChild(new DiagramNode("Two"));
+			map.AutoArrange(false);
+			Assert.Equal(2 * root.Position.Y, root[0].Position.Y + root[1].Position.Y);
+
+			// a node far outside the vertical layout's scroll range can still be centred
+			root[1].Position = new Point(0, 9000);
+			map.CenterOnNode(root[1]);
+			DiagramNode clicked = null;
+			map.NodeClick += (s, e) => clicked = e.node;
+			Ui.Paint(map);
+			Ui.Click(map, 300, 200);
+			Assert.Same(root[1], clicked);
+		}
 	}
 }
