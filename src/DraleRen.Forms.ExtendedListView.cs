@@ -223,6 +223,11 @@ namespace DraleRen.Forms
 					if (item.ListView != null)
 						throw(new ExtendedListViewException("Cannot cross-populate list views with the same items. Aborting update."));
 					item.ListView = m_owner;
+					// The replaced item is let go, and the new one redraws on its changes as added ones do.
+					ExtendedListItem old = (ExtendedListItem)m_list[index];
+					old.Changed -= m_evtHndl;
+					old.ListView = null;
+					item.Changed += m_evtHndl;
 					m_list[index] = item;
 				}
 			}
@@ -274,6 +279,8 @@ namespace DraleRen.Forms
 		public void Clear()
 		{
 			this.OnBeforeClear();
+			foreach (ExtendedListItem item in m_list)
+				item.Changed -= m_evtHndl;
 			m_list.Clear();
 			this.OnAfterClear();
 		}
@@ -502,6 +509,8 @@ namespace DraleRen.Forms
 			{
 				if (index >= 0 && index < this.List.Count)
 				{
+					((ExtendedListColumn)this.List[index]).Changed -= new EventHandler(this.item_Changed);
+					value.Changed += new EventHandler(this.item_Changed);
 					this.List[index] = value;
 					// Replacing a column redraws but raises no Before/After events.
 					m_owner.InternalRedraw();
@@ -559,6 +568,23 @@ namespace DraleRen.Forms
 			}
 		}
 		#endregion
+
+		#region Clear()
+		/// <summary>
+		/// Unless BeforeClear is cancelled, every column is unhooked and removed, then AfterClear
+		/// tells the view.
+		/// </summary>
+		public new void Clear()
+		{
+			if (!OnBeforeClear())
+			{
+				foreach (ExtendedListColumn item in this.List)
+					item.Changed -= new EventHandler(this.item_Changed);
+				this.List.Clear();
+				OnAfterClear();
+			}
+		}
+		#endregion
 	}
 	#endregion
 	#endregion
@@ -581,8 +607,8 @@ namespace DraleRen.Forms
 
 		#region Private Variables
 		/// <summary>
-		/// Shared by all items; raised only by the parameterless constructor and lowered by
-		/// Dispose. Three parameterless constructions with no Dispose name the third item
+		/// Shared by all items; raised only by the parameterless constructor and never lowered, so
+		/// default names do not repeat. Three parameterless constructions name the third item
 		/// "ExtendedListItem3".
 		/// </summary>
 		static int m_count = 0;
@@ -615,12 +641,11 @@ namespace DraleRen.Forms
 		public ExtendedListItem()
 		{
 			m_count++;
-			// Unlike the other constructors, this one passes useItemStyle as false.
 			Construct("ExtendedListItem" + m_count.ToString(),
 				Color.Transparent,
 				Color.Black,
 				true,
-				false,
+				true,
 				null);
 		}
 		#endregion
@@ -713,7 +738,6 @@ namespace DraleRen.Forms
 
 		public void Dispose()
 		{
-			m_count--;
 			disposed = true;
 		}
 		#endregion
@@ -1197,7 +1221,7 @@ namespace DraleRen.Forms
 		#region ControlType
 		[Description("The type of embedded control for this column.")]
 		[Category("Appearance")]
-		[DefaultValue(typeof(TextFormat), "TextFormat.Generic")]
+		[DefaultValue(typeof(EmbeddedControl), "None")]
 		public EmbeddedControl ControlType
 		{
 			get{return m_ctrlType;}

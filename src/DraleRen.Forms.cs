@@ -657,6 +657,7 @@ namespace DraleRen.Forms
 			{
 				col.AfterAdd += new IndexEventHandler(colCol_AfterAdd);
 				col.AfterRemove += new IndexEventHandler(colCol_AfterRemove);
+				col.AfterClear += new EventHandler(colCol_AfterClear);
 			}
 		}
 
@@ -1367,27 +1368,33 @@ namespace DraleRen.Forms
 				if(m_showBgHatch && m_showBgGrad)
 				{
 					// initial background
-					g.FillRectangle(new HatchBrush(m_bgHatchStyle, m_bgHatch1, m_bgHatch2), r);
+					using(Brush b = new HatchBrush(m_bgHatchStyle, m_bgHatch1, m_bgHatch2))
+						g.FillRectangle(b, r);
 
 					// gradient overlay
-					g.FillRectangle(new LinearGradientBrush(r
+					using(Brush b = new LinearGradientBrush(r
 						, Color.FromArgb(m_hatchGradBlend1, m_bgGrad1)
 						, Color.FromArgb(m_hatchGradBlend2, m_bgGrad2)
-						, m_bgGradMode), r);
+						, m_bgGradMode))
+						g.FillRectangle(b, r);
 				}
 				else if(m_showBgHatch && !m_showBgGrad)
 					// hatch background
-					g.FillRectangle(new HatchBrush(m_bgHatchStyle, m_bgHatch1, m_bgHatch2), r);
+					using(Brush b = new HatchBrush(m_bgHatchStyle, m_bgHatch1, m_bgHatch2))
+						g.FillRectangle(b, r);
 				else if(!m_showBgHatch && m_showBgGrad)
-					g.FillRectangle(new LinearGradientBrush(r
+					using(Brush b = new LinearGradientBrush(r
 						, m_bgGrad1, m_bgGrad2
-						, m_bgGradMode), r);
+						, m_bgGradMode))
+						g.FillRectangle(b, r);
 				else
-					g.FillRectangle(new SolidBrush(BackColor), r);
+					using(Brush b = new SolidBrush(BackColor))
+						g.FillRectangle(b, r);
 			}
 			else
 				// draw background rect
-				g.FillRectangle(new SolidBrush(BackColor), r);
+				using(Brush b = new SolidBrush(BackColor))
+					g.FillRectangle(b, r);
 		}
 
 		/* *** DrawClient Method *** */
@@ -1631,6 +1638,7 @@ namespace DraleRen.Forms
 				reg.Exclude(new Rectangle(c.Left + m_bdrSzX
 					, c.Top + m_bdrSzY, c.Width - m_bdrSzX*2, m_headHeight));
 				g.SetClip(reg, CombineMode.Replace);
+				reg.Dispose();
 
 				// hover row background
 				if(index == m_rowHover)
@@ -1655,17 +1663,18 @@ namespace DraleRen.Forms
 				{
 					// draw subitems left to right - normal
 					int x = r.Left;
-					for(int i=0; i<item.SubItems.Count && i<m_columns.Count; i++)
+					for(int i=0; i<m_columns.Count; i++)
 					{
 						// Subitems are drawn in display order. Position i shows the subitem of the
 						// column at m_columnIndex[i], so dragged columns carry their data with
-						// them.
+						// them. A column past the item's last subitem stays empty.
 						ExtendedListColumn col = m_columns[m_columnIndex[i]];
 						if(col.Visible)
 						{
 							Rectangle cr = new Rectangle(x, r.Top, col.Width, m_rowHeight);
-							DrawSubItem(g, cr, col
-								, item, item.SubItems[m_columnIndex[i]], isSelected);
+							if(m_columnIndex[i] < item.SubItems.Count)
+								DrawSubItem(g, cr, col
+									, item, item.SubItems[m_columnIndex[i]], isSelected);
 							x += col.Width;
 						}
 					}
@@ -1690,6 +1699,7 @@ namespace DraleRen.Forms
 			reg.Exclude(new Rectangle(c.Left + m_bdrSzX
 				, c.Top + m_bdrSzY, c.Width - m_bdrSzX*2, m_headHeight));
 			g.SetClip(reg, CombineMode.Replace);
+			reg.Dispose();
 			
 			// setup base parameters
 			ItemAlignment align = col.Alignment;
@@ -2370,11 +2380,11 @@ namespace DraleRen.Forms
 				}
 				catch
 				{
-					// ScrollBar.Value throws outside Minimum..Maximum. This pulls an out-of-range
-					// step back to the nearest end.
-					if(m_vscroll.Value > m_vscroll.Maximum)
+					// ScrollBar.Value throws outside Minimum..Maximum and keeps its old value. This
+					// takes an out-of-range step to the nearest end instead.
+					if((nexty + m_rowHeight) > (rr.Top + rr.Height))
 						m_vscroll.Value = m_vscroll.Maximum - m_vscroll.LargeChange;
-					else if(m_vscroll.Value < m_vscroll.Minimum)
+					else
 						m_vscroll.Value = m_vscroll.Minimum;
 				}
 			}
@@ -2507,6 +2517,16 @@ namespace DraleRen.Forms
 		{
 			// search for the index in the index array to remove it
 			m_columnIndex = RemoveIndex(m_columnIndex, e.Index);
+
+			RebuildColumnConfig();
+			AdjustScrollbars();
+			Invalidate();
+		}
+
+		/* *** colCol_AfterClear *** */
+		private void colCol_AfterClear(object sender, EventArgs e)
+		{
+			m_columnIndex = new int[0];
 
 			RebuildColumnConfig();
 			AdjustScrollbars();

@@ -320,6 +320,16 @@ namespace DraleRen.Forms.Tests
 			list.ColumnClick += (s, e) => clicked = e.Column;
 			Ui.Click(list, 50, 12);
 			Assert.Equal(2, clicked);
+			// an item with fewer subitems than columns leaves the moved Day column empty
+			ExtendedListItem bare = new ExtendedListItem("kiwi");
+			bare.SubItems.Add(new ExtendedListSubItem("kiwi"));
+			list.Items.Add(bare);
+			Ui.Paint(list);
+
+			// an item left at its default UseItemStyle is written without it and read back alike
+			System.ComponentModel.PropertyDescriptor style = System.ComponentModel.TypeDescriptor.GetProperties(bare)["UseItemStyle"];
+			Assert.False(style.ShouldSerializeValue(bare));
+			Assert.Equal(bare.UseItemStyle, new ExtendedListItem().UseItemStyle);
 
 			Assert.True(SamePixels(Cell(TextFormat.Generic, ItemAlignment.Right, "0.000000123"), Cell(TextFormat.DecimalMax, ItemAlignment.Left, 0.000000123)));
 			Assert.True(SamePixels(Cell(TextFormat.Generic, ItemAlignment.Right, "1.2345678901234567"), Cell(TextFormat.DecimalMax, ItemAlignment.Left, 1.2345678901234567m)));
@@ -331,6 +341,11 @@ namespace DraleRen.Forms.Tests
 			list.Invalidated += (s, e) => repaints++;
 			list.Items.Clear();
 			Assert.True(repaints > 0);
+
+			list.Columns.Clear();
+			list.Columns.Add(new ExtendedListColumn { Text = "Only", Width = 80 });
+			list.Items.Add(bare);
+			Assert.Equal("kiwi", Shown(list));
 		}
 	}
 }
