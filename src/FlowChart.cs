@@ -602,16 +602,17 @@ namespace DraleRen.Forms
 				Color clrTop = ColorTools.CalculateColor(m_bgColor,Color.White,200);
 				Color clrBot = ColorTools.CalculateColor(m_bgColor,Color.Black,235);
 			
-				g.FillRectangle(new LinearGradientBrush(r,clrTop,clrBot,LinearGradientMode.Vertical),r);
+				using(Brush b = new LinearGradientBrush(r,clrTop,clrBot,LinearGradientMode.Vertical))
+					g.FillRectangle(b,r);
 			}
 			else
 			{
-				g.FillRectangle(new SolidBrush(m_bgColor),r);
+				using(Brush b = new SolidBrush(m_bgColor))
+					g.FillRectangle(b,r);
 			}
 
-			g.DrawRectangle(
-				new Pen(new SolidBrush(m_borderColor),2),
-				r);
+			using(Pen p = new Pen(m_borderColor,2))
+				g.DrawRectangle(p,r);
 		}
 
 		protected virtual void DrawNodes(Graphics g, Rectangle r)
@@ -642,7 +643,7 @@ namespace DraleRen.Forms
 			// render new link
 			if(m_newLinkMode && m_startConn != null)
 			{
-				Pen p = new Pen(new SolidBrush(Color.FromArgb(128,Color.Black)),2);
+				Pen p = new Pen(Color.FromArgb(128,Color.Black),2);
 				p.DashStyle = DashStyle.DashDotDot;
 
 				if(m_endConn != null)
@@ -656,6 +657,7 @@ namespace DraleRen.Forms
 						g.DrawLine(p,m_startConn.TouchPoint,m_curLinkPoint);
 					}
 				}
+				p.Dispose();
 			}
 		}
 
@@ -708,6 +710,8 @@ namespace DraleRen.Forms
 				border.DashStyle = DashStyle.Dash;
 
 			g.DrawPath(border,path);
+			fill.Dispose();
+			border.Dispose();
 
 			// render our textual representation
 			this.RenderNodeText(g,r2,node);
@@ -721,6 +725,7 @@ namespace DraleRen.Forms
 			// Region ops
 			m_nodesRendered.Union(path);
 			m_nodesNegative.Exclude(path);
+			path.Dispose();
 		}
 
 		protected virtual void RenderNodeText(Graphics g, Rectangle r, FlowChartNode node)

@@ -10,9 +10,6 @@ namespace DraleRen.Forms
 		#region Private Members
 
 		private Color						m_lineColor;
-		/// <summary>
-		/// Not set by any constructor, so a new link starts with Visible false.
-		/// </summary>
 		private bool						m_visible;
 		private object						m_tag;
 		private FlowChartNodeConnection		m_destConn;
@@ -38,6 +35,8 @@ namespace DraleRen.Forms
 		{
 			m_lineColor = lineColor;
 			m_destConn = destConn;
+			// A new link is drawn, so it starts visible.
+			m_visible = true;
 		}
 
 		#endregion

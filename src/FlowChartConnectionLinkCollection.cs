@@ -16,8 +16,8 @@ namespace DraleRen.Forms
 		public FlowChartConnectionLink this[int index]
 		{
 			get { return base.List[index] as FlowChartConnectionLink; }
-			// The indexer setter skips owner assignment.
-			set { base.List[index] = value; }
+			// The replaced link lets go of the owner, which the new one takes as Add gives it.
+			set { this[index].owner = null; value.owner = owner; base.List[index] = value; }
 		}
 
 		/// <summary>

@@ -70,9 +70,8 @@ namespace DraleRen.Forms
 			float borderSize = 2.0f;
 			bool gradient = true;
 			SizeF nodeSize = new SizeF(200.0f, 160.0f);
-			// This default location differs from the text-only constructors, which use (-100,
-			// -80).
-			PointF nodeLocation = new PointF(-100.0f, -100.0f);
+			// Centred on the origin, as the text-only constructors place it.
+			PointF nodeLocation = new PointF(-100.0f, -80.0f);
 
 			Construct(nodeText, nodeAlign, 
 				nodeFont, nodeColor, bgColor, borderColor, borderSize, 

@@ -100,7 +100,9 @@ namespace DraleRen.Forms.Tests
 			Assert.Empty(outConn.Links);
 
 			Ui.Drag(chart, Box(outConn), new Point(300, 200), Box(inConn));
-			Assert.Same(inConn, ((FlowChartConnectionLink)Assert.Single(outConn.Links)).DestinationConnection);
+			FlowChartConnectionLink link = (FlowChartConnectionLink)Assert.Single(outConn.Links);
+			Assert.Same(inConn, link.DestinationConnection);
+			Assert.True(link.Visible);
 
 			// until its node is painted, a connection touches the middle of its side of the outline
 			FlowChartNodeConnection right = new FlowChartNodeConnection(FlowChartNodeSide.Right);
