@@ -110,10 +110,11 @@ namespace DraleRen.Forms
 
 		protected override void OnResize(EventArgs e)
 		{
+			base.OnResize(e);
 			hscr.Width=ClientRectangle.Width-4;
 			vscr.Height=ClientRectangle.Height-4;
 			vscr.Location=new Point(ClientRectangle.Width-vscr.Width-2,ClientRectangle.Top+2);
-			hscr.Location=new Point(ClientRectangle.Left-2,ClientRectangle.Height-hscr.Height-2);
+			hscr.Location=new Point(ClientRectangle.Left+2,ClientRectangle.Height-hscr.Height-2);
 			this.UpdateScrollBars();
 		}
 
@@ -204,6 +205,7 @@ namespace DraleRen.Forms
 		{
 			this.drawOverlay=false;
 			this.moveOverlay=false;
+			base.OnMouseUp(e);
 		}
 
 		protected override void OnMouseWheel(MouseEventArgs e)
@@ -242,16 +244,18 @@ namespace DraleRen.Forms
 			switch(mode)
 			{
 				case ImageViewerMode.Checkerboard:
-					g.FillRectangle(new SolidBrush(bgColor),r);
+					using(SolidBrush b=new SolidBrush(bgColor)) g.FillRectangle(b,r);
 					Pen p=new Pen(Color.Black); p.DashStyle=DashStyle.Dot;
 					g.DrawLine(p,0,r.Top,0,r.Bottom);
 					g.DrawLine(p,r.Left,0,r.Right,0);
+					p.Dispose();
 					break;
 				default:
-					g.FillRectangle(new SolidBrush(bgColor),r);
+					using(SolidBrush b=new SolidBrush(bgColor)) g.FillRectangle(b,r);
 					Pen p2=new Pen(Color.Black); p2.DashStyle=DashStyle.Dot;
 					g.DrawLine(p2,0,r.Top,0,r.Bottom);
 					g.DrawLine(p2,r.Left,0,r.Right,0);
+					p2.Dispose();
 					break;
 			}
 		}
@@ -283,6 +287,8 @@ namespace DraleRen.Forms
 				}
 			}
 			g.ResetClip();
+			b.Dispose();
+			w.Dispose();
 		}
 
 		private void DrawBorder(Graphics g,Rectangle r)
@@ -300,7 +306,7 @@ namespace DraleRen.Forms
 				if(image!=null)
 				{
 					// The image is drawn from a fresh copy so the channel filters never change the
-					// stored bitmap. A copy is made on every paint.
+					// stored bitmap. A copy is made on every paint and let go after it.
 					Bitmap bm=this.CopyBitmap(image);
                     switch (mode)
 					{
@@ -326,14 +332,15 @@ namespace DraleRen.Forms
 					// does not cover edge pixels. The image is centred on the origin of the view
 					// transform.
 					Rectangle img=new Rectangle(-bm.Width/2-1,-bm.Height/2-1,bm.Width+1,bm.Height+1);
-					if(mode==ImageViewerMode.Checkerboard)
+					if((mode&ImageViewerMode.Checkerboard)!=0)
 						this.DrawCheckerBox(g,img);
 					// Enlarged views use nearest neighbour so single pixels stay sharp squares. At
 					// exactly 1.0 the interpolation mode is left as it was.
 					if(zoom>1.0f) g.InterpolationMode=InterpolationMode.NearestNeighbor;
 					else if(zoom<1.0f) g.InterpolationMode=InterpolationMode.Bilinear;
 					g.DrawImage(bm,-bm.Width/2,-bm.Height/2);
-					g.DrawRectangle(new Pen(Color.Black),img);
+					g.DrawRectangle(Pens.Black,img);
+					bm.Dispose();
 					g.Transform=new Matrix();;
 				}
 			}
@@ -370,33 +377,37 @@ namespace DraleRen.Forms
 					Region clip= new Region(imgRect);
 					clip.Exclude(curOverlayRect);
 				
-					g.DrawRectangle(new Pen(altBrush,1.0f),imgRect);
+					using(Pen pen=new Pen(altBrush,1.0f)) g.DrawRectangle(pen,imgRect);
 					g.FillRegion(altHatch,clip);
-					g.DrawLine(new Pen(clrBrush,1.0f),imgRect.X+imgRect.Width,
-						imgRect.Y+imgRect.Height,
-						imgRect.X+imgRect.Width,
-						imgRect.Y+imgRect.Height+24);
-					g.DrawLine(new Pen(clrBrush,1.0f),imgRect.X+imgRect.Width,
-						imgRect.Y+imgRect.Height,
-						imgRect.X+imgRect.Width+24,
-						imgRect.Y+imgRect.Height);
+					clip.Dispose();
+					using(Pen pen=new Pen(clrBrush,1.0f))
+					{
+						g.DrawLine(pen,imgRect.X+imgRect.Width,
+							imgRect.Y+imgRect.Height,
+							imgRect.X+imgRect.Width,
+							imgRect.Y+imgRect.Height+24);
+						g.DrawLine(pen,imgRect.X+imgRect.Width,
+							imgRect.Y+imgRect.Height,
+							imgRect.X+imgRect.Width+24,
+							imgRect.Y+imgRect.Height);
+					}
 					string w=imgRect.Width.ToString("D");
 					string h=imgRect.Height.ToString("D");
 					g.DrawString(w,this.Font,clrBrush,imgRect.X+imgRect.Width+4,imgRect.Y+imgRect.Height-this.Font.Height-2);
 					g.DrawString(h,this.Font,clrBrush,imgRect.X+imgRect.Width-9*h.Length,imgRect.Y+imgRect.Height+2);
-					g.DrawRectangle(new Pen(curBrush,1.0f),curOverlayRect);
+					using(Pen pen=new Pen(curBrush,1.0f)) g.DrawRectangle(pen,curOverlayRect);
 					imgRect.Inflate(-1,-1);
 					g.FillRectangle(curHatch,curOverlayRect);
 					g.DrawString("Overlay",this.Font,curBrush,curOverlayRect.X+3,curOverlayRect.Y+3);
 				}
 				else
 				{
-					g.DrawRectangle(new Pen(curBrush,1.0f),imgRect);
+					using(Pen pen=new Pen(curBrush,1.0f)) g.DrawRectangle(pen,imgRect);
 					imgRect.Inflate(-1,-1);
 					g.FillRectangle(curHatch,imgRect);
 					g.DrawString("Overlay",this.Font,curBrush,curOverlayRect.X+3,curOverlayRect.Y+3);
 				}
-				
+				curBrush.Dispose(); curHatch.Dispose(); altBrush.Dispose(); altHatch.Dispose(); clrBrush.Dispose();
 			}
 		}
 

@@ -108,6 +108,12 @@ namespace DraleRen.Forms.Tests
 			Ui.Wheel(viewer, 100, 100, 120);
 			Assert.Equal(2.2f, viewer.Zoom, 3);
 
+			int resized = 0;
+			viewer.Resize += (s, e) => resized++;
+			viewer.Size = new Size(200, 201);
+			viewer.Size = new Size(200, 200);
+			Assert.Equal(2, resized);
+
 			viewer.ShowOverlays = true;
 			Ui.Drag(viewer, new Point(10, 150), new Point(30, 170), new Point(60, 190));
 			Color edge = Ui.Paint(viewer).GetPixel(10, 170);
