@@ -102,6 +102,14 @@ namespace DraleRen.Forms.Tests
 			Ui.Key(data, Keys.Enter);
 			Assert.Equal("#1", data.Rows[0].Cells[0].Text);
 			Assert.Equal("Bill;", edited);
+
+			// focus that leaves the open edit box for another control commits the edit
+			Ui.Move(data, 150, RowY(1));
+			Ui.Down(data, 150, RowY(1), MouseButtons.Left, 2);
+			box.Text = "Bo";
+			typeof(Control).GetMethod("OnLostFocus", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(box, new object[] { EventArgs.Empty });
+			Assert.Equal("Bo", data.Rows[1].Cells[1].Text);
+			Assert.Equal("Bill;Bo;", edited);
 		}
 
 		/// <summary>Five orders of three lines each, all collapsed: 20 rows when expanded, 7 fit.</summary>
@@ -126,6 +134,11 @@ namespace DraleRen.Forms.Tests
 		public void TheScrollRangeFollowsTheRowsAsShownAndTheWheelStopsAtTheLast()
 		{
 			DataList data = FiveOrders(true);
+			int resized = 0;
+			data.Resize += (s, e) => resized++;
+			data.Size = new Size(300, 201);
+			data.Size = new Size(300, 200);
+			Assert.Equal(2, resized);
 			// collapsed, the five orders fit: the wheel scrolls nothing
 			Ui.Wheel(data, 100, 100, -120);
 			Assert.Equal("#1", CellAt(data, 60, RowY(0)).Text);
@@ -155,8 +168,17 @@ namespace DraleRen.Forms.Tests
 			data.Rows[0].Expand();
 			Ui.Key(data, Keys.Up);
 			Assert.Equal("1.3", data.SelectedCell.Text);
+			DataListCell moved = null;
+			data.CellChanged += (s, e) => moved = e.Cell;
 			Ui.Key(data, Keys.Down);
 			Assert.Equal("#2", data.SelectedCell.Text);
+			Assert.Same(data.SelectedCell, moved);
+
+			// Down on the last row stays there
+			DataList two = Orders();
+			Assert.Equal("#2", CellAt(two, 60, RowY(1)).Text);
+			Ui.Key(two, Keys.Down);
+			Assert.Equal("#2", two.SelectedCell.Text);
 
 			// beyond the last column is no cell
 			Assert.Null(CellAt(data, 250, RowY(0)));

@@ -296,9 +296,12 @@ namespace DraleRen.Forms.ListViews
 		private void txtEdit_LostFocus(object sender, EventArgs e)
 		{
 			Debug.WriteLine("Lost focus");
-			// Focus goes back to the list so keys keep reaching OnKeyDown after the edit box loses
-			// it.
-			Focus();
+			// Focus that leaves the open edit box for another control commits the edit and goes on.
+			// When the box closes, focus goes back to the list so keys keep reaching OnKeyDown.
+			if ( txtEdit.Visible )
+				CompleteEdit();
+			else
+				Focus();
 		}
 
 		//***
@@ -411,6 +414,7 @@ namespace DraleRen.Forms.ListViews
 		//*
 		protected override void OnResize(EventArgs e)
 		{
+			base.OnResize( e );
 			// Counts the rows as shown: children only under expanded rows.
 			maxRows = CountRows(rows);
 
@@ -472,9 +476,7 @@ namespace DraleRen.Forms.ListViews
 				if ( tmp > w )
 					w = tmp;
 			}
-			if ( vscr.Visible )
-				w +=  vscr.Width;
-
+			// The width the columns may take already leaves out the vertical bar.
 			if ( w > ClientRectangle.Width - vscr.Width - bdrWid2 )
 			{
 				if ( ClientRectangle.Width > 0 )
@@ -535,7 +537,8 @@ namespace DraleRen.Forms.ListViews
 			DrawBorder( g, r );
 
 			// Fills the square where the two scroll bars meet.
-			g.FillRectangle(new SolidBrush(SystemColors.Control), r.Width - vscr.Width - bdrWid, r.Height - hscr.Height - bdrWid, vscr.Width, hscr.Height);
+			if ( vscr.Visible && hscr.Visible )
+				g.FillRectangle(SystemBrushes.Control, r.Width - vscr.Width - bdrWid, r.Height - hscr.Height - bdrWid, vscr.Width, hscr.Height);
 		}
 
 		protected override void OnMouseMove(MouseEventArgs e)
@@ -655,6 +658,7 @@ namespace DraleRen.Forms.ListViews
 		{
 			Keys key = e.KeyCode;
 			bool update = false;
+			DataListCell before = lastSelected;
 
 			switch( key )
 			{
@@ -737,7 +741,8 @@ namespace DraleRen.Forms.ListViews
 							lastSelected = lastPressed;
 						}
 						// Otherwise, move up a parent
-						else if ( rind >= coll.Count - 1 && par != null )
+						// A last top-level row has no parent to move up from, so the selection stays.
+						else if ( rind >= coll.Count - 1 && par.Parent != null )
 						{
 							// Climbs past the ancestors that are last among their siblings.
 							DataListRow up = par.Parent;
@@ -891,6 +896,13 @@ namespace DraleRen.Forms.ListViews
 			// it.
 			if ( lastSelected != null )
 				selectedCell = lastSelected;
+			// A key that moves the selection reports it, as a click does.
+			if ( lastSelected != null && lastSelected != before )
+			{
+				if ( before == null || lastSelected.Parent != before.Parent )
+					OnRowSelectionChanged( lastSelected.Parent );
+				OnCellSelectionChanged( lastSelected );
+			}
 			if ( update )
 				Invalidate();
 		}
@@ -959,7 +971,8 @@ namespace DraleRen.Forms.ListViews
 				lastPressed.CompleteEdit( lastEditText );
 				lastEditText = string.Empty;
 				txtEdit.Visible = false;
-				Focus();
+				if ( ContainsFocus )
+					Focus();
 
 				OnCellEdit( new CellEditEventArgs( lastPressed ) );
 			}
@@ -1022,9 +1035,10 @@ namespace DraleRen.Forms.ListViews
 			{
 				g.FillRectangle( new SolidBrush( titleBGColor ),
 					r.Left + bdrWid, r.Top + bdrWid, r.Width - bdrWid2, titleHeight );
-				g.DrawString( title, titleFont, new SolidBrush( Color.White ),
-					new RectangleF( r.Left + bdrWid + 2, r.Top + bdrWid + 2,
-					r.Width - bdrWid2 - 4, titleHeight - bdrWid2 ), StringFormat.GenericTypographic );
+				using ( Brush b = new SolidBrush( titleTextColor ) )
+					g.DrawString( title, titleFont, b,
+						new RectangleF( r.Left + bdrWid + 2, r.Top + bdrWid + 2,
+						r.Width - bdrWid2 - 4, titleHeight - bdrWid2 ), StringFormat.GenericTypographic );
 				titleH = titleHeight;
 			}
 
@@ -1162,7 +1176,7 @@ namespace DraleRen.Forms.ListViews
 
 		protected void DrawBorder( Graphics g, Rectangle r )
 		{
-			ControlPaint.DrawBorder3D( g, r, Border3DStyle.Sunken );
+			ControlPaint.DrawBorder3D( g, r, border3DStyle );
 		}
 
 		/// <summary>
@@ -1214,14 +1228,14 @@ namespace DraleRen.Forms.ListViews
 									txtEdit.Location = new Point(offs1 + 2, lastPos + 2);
 									txtEdit.Size = new Size(col.Width - 4, rowHeight + 2);
 									txtEdit.Visible = true;
-									g.FillRectangle(new SolidBrush(cellEditBG), offs1, lastPos, col.Width, rowHeight);
-									g.DrawString(lastEditText, Font, new SolidBrush(cellEditFG), new RectangleF(offs1 + 3, lastPos + 3, col.Width - 6, rowHeight), StringFormat.GenericTypographic);
+									using ( Brush b = new SolidBrush(cellEditBG) ) g.FillRectangle(b, offs1, lastPos, col.Width, rowHeight);
+									using ( Brush b = new SolidBrush(cellEditFG) ) g.DrawString(lastEditText, Font, b, new RectangleF(offs1 + 3, lastPos + 3, col.Width - 6, rowHeight), StringFormat.GenericTypographic);
 								}
 								// Otherwise just draw the cell as it's stored..
 								else
 								{
-									g.FillRectangle(new SolidBrush(cell.BgColor), offs1, lastPos, col.Width, rowHeight);
-									g.DrawString(cell.Text, Font, new SolidBrush(cell.FgColor), new RectangleF(offs1 + 3, lastPos + 3, col.Width - 6, rowHeight), StringFormat.GenericTypographic);
+									using ( Brush b = new SolidBrush(cell.BgColor) ) g.FillRectangle(b, offs1, lastPos, col.Width, rowHeight);
+									using ( Brush b = new SolidBrush(cell.FgColor) ) g.DrawString(cell.Text, Font, b, new RectangleF(offs1 + 3, lastPos + 3, col.Width - 6, rowHeight), StringFormat.GenericTypographic);
 								}
 
 								// Determine if the cell is the last one pressed and
@@ -1288,6 +1302,9 @@ namespace DraleRen.Forms.ListViews
 									g.DrawLine(p3db, offs1, lastPos + rowHeight - 1, offs1 + col.Width - 1, lastPos + rowHeight - 1);
 									g.DrawLine(p3db, offs1 + col.Width - 1, lastPos, offs1 + col.Width - 1, lastPos + rowHeight - 1);
 								}
+
+								p3db.Dispose();
+								p3dw.Dispose();
 
 								// Add the cell boundry to the collection of cell boundries
 								cellRects.Add(
