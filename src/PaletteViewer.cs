@@ -87,7 +87,7 @@ namespace DraleRen.Forms
 		private void DrawBackground(Graphics g, Rectangle r)
 		{
 			GraphicsContainer c = g.BeginContainer(r, r, GraphicsUnit.Pixel);
-			g.FillRectangle(new SolidBrush(Color.Silver), r);
+			g.FillRectangle(Brushes.Silver, r);
 			ControlPaint.DrawBorder3D(g, r, Border3DStyle.Sunken);
 			g.EndContainer(c);
 		}
@@ -149,11 +149,12 @@ namespace DraleRen.Forms
 					{
 						// Tile origin is col*(tileSize+bdrWid)+2; the 2 keeps it inside the sunken
 						// 3D border. With tileSize 10 and bdrWid 2, column 3 starts at x=38.
-						g.FillRectangle(new SolidBrush(palette[(tileWidth*row)+col]),
-							(tileSize * col) + (col*bdrWid) + 2,
-							(tileSize * row) + (row*bdrWid) + 2,
-							tileSize,
-							tileSize);
+						using(SolidBrush b = new SolidBrush(palette[(tileWidth*row)+col]))
+							g.FillRectangle(b,
+								(tileSize * col) + (col*bdrWid) + 2,
+								(tileSize * row) + (row*bdrWid) + 2,
+								tileSize,
+								tileSize);
 					}
 				}
 			}
@@ -170,7 +171,7 @@ namespace DraleRen.Forms
 
 			bdrWid = 1;
 
-			Pen p = new Pen(new SolidBrush(gridBorderColor), 1F);
+			Pen p = new Pen(gridBorderColor, 1F);
 
 			// draw the columns
 
@@ -198,6 +199,7 @@ namespace DraleRen.Forms
 					(r.Left + r.Width - 2), (tileSize * y) + (y * bdrWid) + 1);
 				}
 			}
+			p.Dispose();
 		}
 
 		private void DrawSunken(Graphics g, Rectangle r, Boolean large)
@@ -222,8 +224,8 @@ namespace DraleRen.Forms
 		/// </summary>
 		private void DrawBevels(Graphics g, Rectangle r, Color topLeft, Color bottomRight, Boolean large)
 		{
-			Pen tlPen = new Pen(new SolidBrush(topLeft), 1F);
-			Pen brPen = new Pen(new SolidBrush(bottomRight), 1F);
+			Pen tlPen = new Pen(topLeft, 1F);
+			Pen brPen = new Pen(bottomRight, 1F);
 
 			Int32 x, y, z;
 
@@ -249,6 +251,8 @@ namespace DraleRen.Forms
 					g.DrawLine(brPen, r.Left + 2, z - 1, r.Left + r.Width - 2, z - 1);
 				g.DrawLine(tlPen, r.Left + 2, z, r.Left + r.Width - 2, z);
 			}
+			tlPen.Dispose();
+			brPen.Dispose();
 		}
 
 		private void DrawGrooved(Graphics g, Rectangle r)
@@ -258,8 +262,8 @@ namespace DraleRen.Forms
 			Int32 x;
 			Int32 y;
 			Int32 z;
-			Pen lightPen = new Pen(new SolidBrush(Color.White), 1F);
-			Pen darkPen = new Pen(new SolidBrush(Color.Gray), 1F);
+			Pen lightPen = new Pen(Color.White, 1F);
+			Pen darkPen = new Pen(Color.Gray, 1F);
 
 			// draw the grid columns
 
@@ -300,6 +304,8 @@ namespace DraleRen.Forms
 					(r.Left + 2), (tileSize * z) + (y * bdrWid) + 2,
 					(r.Left + r.Width - 2), (tileSize * z) + (y * bdrWid) + 2);
 			}
+			lightPen.Dispose();
+			darkPen.Dispose();
 		}
 	}
 }

@@ -72,9 +72,8 @@ namespace DraleRen.Forms
             {
                 Debug.WriteLine(ex.Message);
                 Debug.WriteLine(ex.StackTrace);
-                // On failure the caller gets this message text rather than a path, so callers
-                // cannot tell it apart from a path by type.
-                sb = new StringBuilder("Error getting path. Try again.");
+                // A failure reaches the caller as it is, never as a path.
+                throw;
             }
             return sb.ToString();
         }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Drawing;
 using System.Windows.Forms;
 
 namespace DraleRen.Forms
@@ -64,7 +66,10 @@ namespace DraleRen.Forms
 			Shell32.Shell objShel = new Shell32.ShellClass();
 			Shell32.Folder rootFolder = objShel.NameSpace((object)shellFolder);
 
-			Shell32.FolderItems items = rootFolder.ParentFolder.Items();
+			// The Desktop, at the top of the shell, has no parent folder to be found in: it then
+			// stands alone as its own item.
+			Shell32.Folder parentFolder = rootFolder.ParentFolder;
+			IEnumerable items = (parentFolder != null) ? (IEnumerable)parentFolder.Items() : new object[] { ((Shell32.Folder2)rootFolder).Self };
 
 			foreach(Shell32.FolderItem folderItem in items)
 			{
@@ -165,17 +170,18 @@ namespace DraleRen.Forms
 			{
 				try
 				{
+					// The icons are extracted first, so if that throws the counter has not moved
+					// and the catch falls back to the shared indexes 1 and 2.
+					Icon icon = ExtractIcon.GetIcon(item.Path, true);
+					Image selected = ExtractIcon.GetSelectedIcon(item.Path, true);
 					// Each node takes two new slots, normal then selected; e.g. with 3 images
 					// already present, count is 2 and the node gets indexes 3 and 4.
 					++imageCount;
 					tn.ImageIndex = imageCount;
 					++imageCount;
 					tn.SelectedImageIndex = imageCount;
-					// The icons are added after the indexes are set, so if extraction throws the
-					// counter has still moved and the catch falls back to the shared indexes 1 and
-					// 2.
-					imageList.Images.Add(ExtractIcon.GetIcon(item.Path, true));
-					imageList.Images.Add(ExtractIcon.GetSelectedIcon(item.Path, true));
+					imageList.Images.Add(icon);
+					imageList.Images.Add(selected);
 				}
 				catch
 				{

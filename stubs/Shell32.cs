@@ -42,9 +42,25 @@ namespace Shell32
 		}
 	}
 
-	public class Folder
+	/// <summary>
+	/// A folder that also gives its own item.
+	/// </summary>
+	public interface Folder2
+	{
+		FolderItem Self { get; }
+	}
+
+	public class Folder : Folder2
 	{
 		private string path;
+
+		/// <summary>
+		/// The folder as an item of the folder that holds it.
+		/// </summary>
+		public FolderItem Self
+		{
+			get { return new FolderItem(path); }
+		}
 
 		/// <summary>
 		/// A null path is the machine itself, the folder that holds /.

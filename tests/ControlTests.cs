@@ -68,7 +68,9 @@ namespace DraleRen.Forms.Tests
 			Assert.True(tools.Selected);
 			Assert.False(mail.Selected);
 
-			// with no border style, a black frame on every side
+			// with no border style no frame, with a single one a black frame on every side
+			Assert.False(Ui.Same(Color.Black, Ui.Paint(bar).GetPixel(149, 200)));
+			bar.BorderStyle = BorderStyleEx.FixedSingle;
 			Bitmap bmp = Ui.Paint(bar);
 			Assert.True(Ui.Same(Color.Black, bmp.GetPixel(149, 200)));
 			Assert.True(Ui.Same(Color.Black, bmp.GetPixel(75, 399)));

@@ -333,8 +333,6 @@ namespace DraleRen.Forms.SideBar
 				iconPress = -1;
 				Invalidate();
 			}
-			else
-				curIcon = -1;
 		}
 
 		protected override void OnMouseEnter(System.EventArgs e)
@@ -410,6 +408,7 @@ namespace DraleRen.Forms.SideBar
 					g.DrawPath(p2,p);
 				}
 			}
+			p.Dispose();
 		}
 
 		/// <summary>
@@ -422,13 +421,16 @@ namespace DraleRen.Forms.SideBar
 			{
 				// The hatch is laid first, then a gradient at alpha hatchGradBlend (default 96) is
 				// drawn over it, so the hatch shows through.
-				g.FillRectangle(new HatchBrush(HatchStyle.DarkUpwardDiagonal,hatchColor1, hatchColor2), r);
-				g.FillRectangle(new LinearGradientBrush(r, Color.FromArgb(hatchGradBlend,bgGradStart),
-					Color.FromArgb(hatchGradBlend,bgGradEnd), LinearGradientMode.ForwardDiagonal), r);
+				using(Brush b = new HatchBrush(HatchStyle.DarkUpwardDiagonal,hatchColor1, hatchColor2))
+					g.FillRectangle(b, r);
+				using(Brush b = new LinearGradientBrush(r, Color.FromArgb(hatchGradBlend,bgGradStart),
+					Color.FromArgb(hatchGradBlend,bgGradEnd), LinearGradientMode.ForwardDiagonal))
+					g.FillRectangle(b, r);
 			}
 			else
-				g.FillRectangle(new LinearGradientBrush(r, bgGradStart,
-					bgGradEnd, LinearGradientMode.ForwardDiagonal), r);
+				using(Brush b = new LinearGradientBrush(r, bgGradStart,
+					bgGradEnd, LinearGradientMode.ForwardDiagonal))
+					g.FillRectangle(b, r);
 		}
 
 		/// <summary>
@@ -441,8 +443,9 @@ namespace DraleRen.Forms.SideBar
 				ControlPaint.DrawBorder3D(g, r, Border3DStyle.Sunken);
 			else if(borderStyle == (BorderStyleEx.Fixed3D | BorderStyleEx.Raised))
 				ControlPaint.DrawBorder3D(g, r, Border3DStyle.Raised);
-			else if(borderStyle == BorderStyleEx.None)
-				g.DrawRectangle(new Pen(new SolidBrush(Color.Black)),r.X,r.Y,r.Width-1,r.Height-1);
+			// The other styles but None take the one-pixel border that the setter sizes.
+			else if(borderStyle != BorderStyleEx.None)
+				g.DrawRectangle(Pens.Black,r.X,r.Y,r.Width-1,r.Height-1);
 		}
 
 		/// <summary>
