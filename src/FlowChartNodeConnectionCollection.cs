@@ -17,8 +17,8 @@ namespace DraleRen.Forms
 		public FlowChartNodeConnection this[int index]
 		{
 			get { return base.List[index] as FlowChartNodeConnection; }
-			// Setting through the indexer skips owner assignment and SetTouch.
-			set { base.List[index] = value; }
+			// The new connection takes the owner and touch point as Add gives them.
+			set { value.owner = owner; value.SetTouch(); base.List[index] = value; }
 		}
 
 		/// <summary>
