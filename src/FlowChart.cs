@@ -737,6 +737,7 @@ namespace DraleRen.Forms
 			SizeF siz = StringTools.MeasureDisplayString(g,node.Text,node.Font);
 			int w = (int) siz.Width;
 			int h = (int) siz.Height;
+			Brush fore = new SolidBrush(node.ForeColor);
 
 			// see if title is wider than available space
 			if(w > r2.Width)
@@ -745,7 +746,7 @@ namespace DraleRen.Forms
 				g.DrawString(
 					node.Text,
 					node.Font,
-					new SolidBrush(node.ForeColor),
+					fore,
 					RectangleF.FromLTRB(r2.Left,r2.Top,r2.Right,r2.Top + h),
 					StringFormat.GenericTypographic);
 			}
@@ -755,10 +756,11 @@ namespace DraleRen.Forms
 				g.DrawString(
 					node.Text,
 					node.Font,
-					new SolidBrush(node.ForeColor),
+					fore,
 					RectangleF.FromLTRB(r2.Left,r2.Top,r2.Left + w,r2.Top + h),
 					StringFormat.GenericTypographic);
 			}
+			fore.Dispose();
 
 			// render entries
 			Rectangle r3 = Rectangle.FromLTRB(r2.Left,r2.Top + h + 1,r2.Right,r2.Bottom);
@@ -786,6 +788,7 @@ namespace DraleRen.Forms
 					if(entry.Visible)
 					{
 						Font f2 = new Font(entry.Font,FontStyle.Bold);
+						Brush fore = new SolidBrush(entry.ForeColor);
 
 						SizeF siz = StringTools.MeasureDisplayString(g,entry.Text,f2);
 						int w = (int) siz.Width;
@@ -803,7 +806,7 @@ namespace DraleRen.Forms
 						g.DrawString(
 							entry.Text,
 							f2,
-							new SolidBrush(entry.ForeColor),
+							fore,
 							RectangleF.FromLTRB(r2.Left,r2.Top,r2.Right,top + h),
 							sf);
 
@@ -823,6 +826,7 @@ namespace DraleRen.Forms
 						RenderedExpander rex = new RenderedExpander();
 						rex.Entry = entry;
 						rex.ExpanderBox = Rectangle.Round(path.GetBounds(m_matrix));
+						path.Dispose();
 
 						m_rendNode.EntryExpanders.Add(rex);
 
@@ -861,12 +865,14 @@ namespace DraleRen.Forms
 							g.DrawString(
 								entry.Description,
 								entry.Font,
-								new SolidBrush(entry.ForeColor),
+								fore,
 								rf2,
 								sf);
 
 							top += h2 + 2;
 						}
+						f2.Dispose();
+						fore.Dispose();
 
 					}
 
@@ -905,10 +911,8 @@ namespace DraleRen.Forms
 
 			r.Inflate(-1,-1);
 
-			if(pressed)
-				g.FillPath(new LinearGradientBrush(r2,botc,topc,LinearGradientMode.Vertical),path);
-			else
-				g.FillPath(new LinearGradientBrush(r2,topc,botc,LinearGradientMode.Vertical),path);
+			using(Brush b = pressed ? new LinearGradientBrush(r2,botc,topc,LinearGradientMode.Vertical) : new LinearGradientBrush(r2,topc,botc,LinearGradientMode.Vertical))
+				g.FillPath(b,path);
 
 			g.DrawPath(clean,path);
 
@@ -920,6 +924,8 @@ namespace DraleRen.Forms
 				g.DrawLine(clean,r.Left + r.Width / 2,r.Top + 1,r.Left + r.Width / 2,r.Top + r.Height - 1);
 
 			g.SmoothingMode = SmoothingMode.AntiAlias;
+			clean.Dispose();
+			path.Dispose();
 		}
 
 		protected virtual void RenderNodeIcon(Graphics g, Rectangle r, FlowChartNode node)
@@ -1111,6 +1117,7 @@ namespace DraleRen.Forms
 			RenderedConnection rcon = new RenderedConnection();
 			rcon.Connection = conn;
 			rcon.ConnectionBox = Rectangle.Round(path.GetBounds(m_matrix));
+			path.Dispose();
 
 			m_rendNode.Connections.Add(rcon);
 		}
@@ -1133,10 +1140,11 @@ namespace DraleRen.Forms
 			sf.Trimming = StringTrimming.Character;
 
 			// draw centered at location
+			using(Brush fore = new SolidBrush(conn.ForeColor))
 			g.DrawString(
 				conn.Text,
 				conn.Font,
-				new SolidBrush(conn.ForeColor),
+				fore,
 				RectangleF.FromLTRB(r.Left + r.Width / 2 - w / 2f,r.Top + r.Height / 2 - h / 2f,r.Left + r.Width / 2 + w / 2f,r.Top + r.Height / 2 + h / 2f),
 				sf);
 		}
@@ -1265,9 +1273,14 @@ namespace DraleRen.Forms
 							g.DrawLine(pw,x + 1,r2.Top,x + 1,r2.Bottom);
 						}
 					}
+					pw.Dispose();
+					pb.Dispose();
 				}
 
-				g.DrawPath(new Pen(node.BorderColor,1),path);
+				using(Pen p = new Pen(node.BorderColor,1))
+					g.DrawPath(p,path);
+				fill.Dispose();
+				path.Dispose();
 
 				return r2;
 			}
@@ -1348,6 +1361,8 @@ namespace DraleRen.Forms
 
 				// render the connection
 				g.DrawBezier(pne,conn.TouchPoint,c1,c2,link.DestinationConnection.TouchPoint);
+				pne.Dispose();
+				path.Dispose();
 			}
 		}
 
@@ -1363,6 +1378,7 @@ namespace DraleRen.Forms
 			Region nReg = new Region(nr);
 			nReg.Transform(m_matrix);
 			RectangleF nRegB = nReg.GetBounds(g);
+			nReg.Dispose();
 
 			// actual screen bounds
 			RectangleF r0 = RectangleF.FromLTRB(r.Left,r.Top,r.Right,r.Bottom);
