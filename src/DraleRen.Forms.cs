@@ -1643,18 +1643,21 @@ namespace DraleRen.Forms
 				// hover row background
 				if(index == m_rowHover)
 				{
-					g.FillRectangle(new SolidBrush(Color.FromArgb(
-						m_rowHoverBlend, m_rowHoverColor)), r);
+					using(Brush b = new SolidBrush(Color.FromArgb(
+						m_rowHoverBlend, m_rowHoverColor)))
+						g.FillRectangle(b, r);
 					Pen dashPen = new Pen(Color.FromArgb(215, m_rowHoverColor), 1);
 					dashPen.DashStyle = DashStyle.Dash;
 					g.DrawRectangle(dashPen, new Rectangle(r.Left, r.Top
 						, r.Width - 1, r.Height - 1));
+					dashPen.Dispose();
 				}
 
 				// selected row
 				if(IsSelectedItem(index))
 				{
-					g.FillRectangle(new SolidBrush(m_rowSelBgColor), r);
+					using(Brush b = new SolidBrush(m_rowSelBgColor))
+						g.FillRectangle(b, r);
 					isSelected = true;
 				}
 
@@ -1728,7 +1731,8 @@ namespace DraleRen.Forms
 
 			// draw background color the subitem
 			if(itemBg != Color.Transparent)
-				g.FillRectangle(new SolidBrush(itemBg), r);
+				using(Brush b = new SolidBrush(itemBg))
+					g.FillRectangle(b, r);
 
 			// generate subitem text
 			if(col.ControlOnly)
@@ -2035,7 +2039,8 @@ namespace DraleRen.Forms
 			}
 
 			// draw string for this row/col item
-			g.DrawString(truncText, this.Font, new SolidBrush(c), rcF, StringFormat.GenericTypographic);
+			using(Brush b = new SolidBrush(c))
+				g.DrawString(truncText, this.Font, b, rcF, StringFormat.GenericTypographic);
 		}
 
 		/* *** TruncateString Method *** */
