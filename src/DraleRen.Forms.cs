@@ -684,8 +684,7 @@ namespace DraleRen.Forms
 		{
 			// Empties both collections as ListView.Clear does; their events lay the view out again.
 			m_items.Clear();
-			while(m_columns.Count > 0)
-				m_columns.RemoveAt(m_columns.Count - 1);
+			m_columns.Clear();
 		}
 
 		/* *** Reconfigure Method *** */
