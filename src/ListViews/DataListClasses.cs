@@ -101,13 +101,13 @@ namespace DraleRen.Forms.ListViews
 
 		public DataListCell Remove(Int32 index)
 		{
-			DataListCell row = (DataListCell)List[index];
+			DataListCell cell = (DataListCell)List[index];
 
 			List.RemoveAt(index);
 
 			OnItemsChanged();
 
-			return row;
+			return cell;
 		}
 
 		/// <summary>
@@ -136,11 +136,11 @@ namespace DraleRen.Forms.ListViews
 
 		public DataListColumn Remove(Int32 index)
 		{
-			DataListColumn row = (DataListColumn)List[index];
+			DataListColumn col = (DataListColumn)List[index];
 
 			List.RemoveAt(index);
 
-			return row;
+			return col;
 		}
 	}
 
@@ -160,11 +160,11 @@ namespace DraleRen.Forms.ListViews
 
 		public DataListColumnCollection Remove(Int32 index)
 		{
-			DataListColumnCollection row = (DataListColumnCollection)List[index];
+			DataListColumnCollection colCol = (DataListColumnCollection)List[index];
 
 			List.RemoveAt(index);
 
-			return row;
+			return colCol;
 		}
 	}
 
