@@ -50,7 +50,7 @@ namespace DraleRen.Forms
 		private DiagramNode lastNodeSel = null;
 		private Rectangle lastNR = Rectangle.Empty;
 		private ToolTip ttip;
-		private NodeClickEventHandler bn;
+		private NodeClickEventHandler nodeClick;
 
 		// Pan stuff
 		private bool panMode = false;
@@ -123,15 +123,15 @@ namespace DraleRen.Forms
 		public event NodeClickEventHandler NodeClick
 		{
 			[MethodImplAttribute(MethodImplOptions.Synchronized)]
-			add { bn += value; }
+			add { nodeClick += value; }
 			[MethodImplAttribute(MethodImplOptions.Synchronized)]
-			remove { bn -= value; }
+			remove { nodeClick -= value; }
 		}
 
 		private void OnNodeClick(NodeClickEventArgs e)
 		{
-			if(bn!= null) 
-				bn(this, e);
+			if(nodeClick!= null) 
+				nodeClick(this, e);
 		}
         #endregion
 
@@ -347,10 +347,9 @@ namespace DraleRen.Forms
 		}
 		protected override void OnMouseWheel(MouseEventArgs e)
 		{
-			int lines = e.Delta;
-			if (lines < 0)
+			if (e.Delta < 0)
 				m_zoom *= 0.9f;
-			else if (lines > 0)
+			else if (e.Delta > 0)
 				m_zoom *= 1.1f;
 
 			// Zoom is clamped to between 1/32 and 4. Each wheel notch scales by 0.9 or 1.1,
@@ -593,34 +592,31 @@ namespace DraleRen.Forms
 			Point cp = child.Position;
 
 			int x;
-			int w;
+			int right;
 			if(pp.X > cp.X)
 			{
 				x = cp.X + ofsx;
-				w = pp.X + ofsx;
+				right = pp.X + ofsx;
 			}
 			else
 			{
 				x = pp.X + ofsx;
-				w = cp.X + ofsx;
+				right = cp.X + ofsx;
 			}
 			int y;
-			int h;
+			int bottom;
 			if(pp.Y > cp.Y)
 			{
 				y = cp.Y + ofsy;
-				h = pp.Y + ofsy;
+				bottom = pp.Y + ofsy;
 			}
 			else
 			{
 				y = pp.Y + ofsy;
-				h = cp.Y + ofsy;
+				bottom = cp.Y + ofsy;
 			}
 
-			int wwidth = w - x;
-			int hheight = h - y;
-
-			Rectangle inter = new Rectangle(x, y, wwidth, hheight);
+			Rectangle inter = new Rectangle(x, y, right - x, bottom - y);
 
 			if(!PreCullNode(g, r, inter, null))
 			{
@@ -761,7 +757,6 @@ namespace DraleRen.Forms
 		private void PaintNode(Graphics g, Rectangle r, DiagramNode node)
 		{
 			Point pos = node.Position;
-			Size size = node.Size;
 
 			// shape points
 			int x = pos.X - (nodeWidth / 2) + ofsx;
