@@ -217,7 +217,7 @@ namespace DraleRen.Forms
 			{
 				if (index >= 0 && index < m_list.Count)
 				{
-					ExtendedListItem item = value as ExtendedListItem;
+					ExtendedListItem item = value;
 					// An item whose ListView is already set is refused, so through this setter an
 					// item ends up in at most one view.
 					if (item.ListView != null)
@@ -267,7 +267,7 @@ namespace DraleRen.Forms
 		{
 			// For an out-of-range index the indexer returns null, BeforeRemove is raised with
 			// null, and unhooking then throws NullReferenceException.
-			ExtendedListItem item = this[index] as ExtendedListItem;
+			ExtendedListItem item = this[index];
 			this.OnBeforeRemove(item);
 			item.Changed -= m_evtHndl;
 			m_list.RemoveAt(index);
@@ -559,7 +559,7 @@ namespace DraleRen.Forms
 		{
 			// An out-of-range index gives null here; BeforeRemove sees null, and unless cancelled
 			// the unhook throws NullReferenceException.
-			ExtendedListColumn item = this[index] as ExtendedListColumn;
+			ExtendedListColumn item = this[index];
 			if (!OnBeforeRemove(item))
 			{
 				item.Changed -= new EventHandler(this.item_Changed);
@@ -924,7 +924,7 @@ namespace DraleRen.Forms
 		public ExtendedListSubItem(object val)
 		{
 			Construct(val,
-				(object)null,
+				null,
 				Color.Transparent,
 				SystemColors.WindowText,
 				true,
@@ -942,7 +942,7 @@ namespace DraleRen.Forms
 		public ExtendedListSubItem(object val, Color bgcolor, Color fgcolor)
 		{
 			Construct(val,
-				(object)null,
+				null,
 				bgcolor,
 				fgcolor,
 				true,
@@ -1265,7 +1265,6 @@ namespace DraleRen.Forms
 		{
 			// Generate code for our ListItem object
 			if (destinationType == typeof(System.ComponentModel.Design.Serialization.InstanceDescriptor) && value is ExtendedListItem) {
-				ExtendedListItem	item = (ExtendedListItem)value;
 				// If no public parameterless constructor exists, conversion falls back to the base
 				// converter.
 				ConstructorInfo	ci = typeof(ExtendedListItem).GetConstructor(new Type[0]);
@@ -1299,7 +1298,6 @@ namespace DraleRen.Forms
 		{
 			// Generate code for our ListSubItem object
 			if (destinationType == typeof(System.ComponentModel.Design.Serialization.InstanceDescriptor) && value is ExtendedListSubItem) {
-				ExtendedListSubItem	item = (ExtendedListSubItem)value;
 				// Same rule as for items: the parameterless constructor, otherwise the base
 				// conversion.
 				ConstructorInfo	ci = typeof(ExtendedListSubItem).GetConstructor(new Type[0]);
@@ -1333,7 +1331,6 @@ namespace DraleRen.Forms
 		{
 			// Generate code for our ListColumn object
 			if (destinationType == typeof(System.ComponentModel.Design.Serialization.InstanceDescriptor) && value is ExtendedListColumn) {
-				ExtendedListColumn	item = (ExtendedListColumn)value;
 				// Same rule as for items: the parameterless constructor, otherwise the base
 				// conversion.
 				ConstructorInfo	ci = typeof(ExtendedListColumn).GetConstructor(new Type[0]);

@@ -764,8 +764,7 @@ namespace DraleRen.Forms
 				// Rebuilds the mapping as identity (0, 1, 2, ...), so any sort order applied
 				// before the batch of changes is dropped.
 				m_itemIndex = new int[m_items.Count];
-				int row = m_items.Count;
-				for(int i=0; i<row; i++)
+				for(int i=0; i<m_items.Count; i++)
 					m_itemIndex[i] = i;
 				m_allRowsHeight = m_rowHeight * m_items.Count;
 				m_itemChg = false;
@@ -964,7 +963,7 @@ namespace DraleRen.Forms
 						// Line under the cursor in content coordinates. Example: Y=67, border 2,
 						// header 22, scroll 40, row height 20 gives (67-2-22+40)/20 = 4. The line's
 						// row as drawn is hovered; a group heading or a line past the last is -1.
-						int line = (int)((e.Y - m_bdrSzY - m_headHeight + m_vscroll.Value)/m_rowHeight);
+						int line = (e.Y - m_bdrSzY - m_headHeight + m_vscroll.Value)/m_rowHeight;
 						int[] drawn = DrawnRows();
 						m_rowHover = (line < drawn.Length) ? drawn[line] : -1;
 						if(m_rowHover > -1)
@@ -2067,7 +2066,7 @@ namespace DraleRen.Forms
 				// determine approximate truncated size
 				do
 				{
-					trunc = trunc.Substring(0, (int)((float)trunc.Length * trunc_factors[counter]));
+					trunc = trunc.Substring(0, (int)(trunc.Length * trunc_factors[counter]));
 					// Stops once the cut leaves nothing. The coarse loop has at most 7 passes,
 					// limited by counter.
 					if(trunc.Length == 0)
