@@ -460,12 +460,10 @@ namespace DraleRen.Forms
 
 		protected override void OnMouseWheel(MouseEventArgs e)
 		{
-			int delta = e.Delta;
-
 			// adjust zoom
-			if(delta < 0)
+			if(e.Delta < 0)
 				m_zoom *= 0.9f;
-			else if(delta > 0)
+			else if(e.Delta > 0)
 				m_zoom *= 1.1f;
 
 			// The zoom is clamped to the range 1/32 to 8. One wheel notch scales it by 0.9 or 1.1,
@@ -1026,7 +1024,7 @@ namespace DraleRen.Forms
 								// Only connections with text advance the slot, so a text-less
 								// connection on a non-collapsed side gets no slot or hit box, and
 								// it keeps the TouchPoint it had before.
-								int wid = (int) topr.Width / connCounts[0];
+								int wid = topr.Width / connCounts[0];
 
 								Rectangle r2 = Rectangle.FromLTRB(
 									topr.Left + wid * renderedConns[0],
@@ -1051,7 +1049,7 @@ namespace DraleRen.Forms
 
 							if(connCounts[1] > 0 && !collapsed[1])
 							{
-								int wid = (int) botr.Width / connCounts[1];
+								int wid = botr.Width / connCounts[1];
 
 								Rectangle r2 = Rectangle.FromLTRB(
 									botr.Left + wid * renderedConns[1],
@@ -1082,7 +1080,7 @@ namespace DraleRen.Forms
 
 							if(connCounts[side] > 0 && !collapsed[side])
 							{
-								int hgt = (int) bar.Height / connCounts[side];
+								int hgt = bar.Height / connCounts[side];
 
 								bar = Rectangle.FromLTRB(
 									bar.Left,

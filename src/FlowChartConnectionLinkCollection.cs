@@ -6,7 +6,7 @@ namespace DraleRen.Forms
 	public class FlowChartConnectionLinkCollection : CollectionBase
 	{
 		/// <summary>
-		/// Never set in the shown code, so links added here receive this value.
+		/// Never set, so links added here get a null owner.
 		/// </summary>
 		internal FlowChartNodeConnection owner;
 
