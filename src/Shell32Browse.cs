@@ -25,7 +25,7 @@ namespace DraleRen.Forms
                 bi.lpszTitle = title;
                 bi.lpfn = System.IntPtr.Zero;
                 bi.lParam = System.IntPtr.Zero;
-                bi.ulFlags = (uint)(Int32)flags;
+                bi.ulFlags = (uint)flags;
                 bi.pidlRoot = System.IntPtr.Zero;
                 bi.pszDisplayName = "";
 

@@ -40,8 +40,7 @@ namespace DraleRen.Forms
 		public static string GetFilePath(TreeNode tn)
 		{
 			Shell32.FolderItem item = (Shell32.FolderItem)tn.Tag;
-			string path = item.Path;
-			return path;
+			return item.Path;
 		}
 		
 		public static void PopulateTree(TreeView tree, ImageList imageList, ShellFolder shellFolder)
@@ -64,7 +63,7 @@ namespace DraleRen.Forms
 		private static void AddRootNode(TreeView tree, ref int imageCount, ImageList imageList, ShellFolder shellFolder, bool getIcons)
 		{
 			Shell32.Shell objShel = new Shell32.ShellClass();
-			Shell32.Folder rootFolder = objShel.NameSpace((object)shellFolder);
+			Shell32.Folder rootFolder = objShel.NameSpace(shellFolder);
 
 			// The Desktop, at the top of the shell, has no parent folder to be found in: it then
 			// stands alone as its own item.
@@ -200,8 +199,7 @@ namespace DraleRen.Forms
 		public static string GetFilePath(ListViewItem lvi)
 		{
 			Shell32.FolderItem item = (Shell32.FolderItem)lvi.Tag;
-			string path = item.Path;
-			return path;
+			return item.Path;
 		}
 
 		public static void PopulateList(ListView list, 
@@ -210,7 +208,7 @@ namespace DraleRen.Forms
 			ShellFolder shellFolder,
 			bool clearList)
 		{
-			Populate(list, largeImageList, smallImageList, (object)shellFolder, clearList);
+			Populate(list, largeImageList, smallImageList, shellFolder, clearList);
 		}
 
 		public static void PopulateList(ListView list, 
