@@ -388,11 +388,10 @@ namespace DraleRen.Forms.SideBar
 			GraphicsPath p = new GraphicsPath();
 			// Arcs run clockwise from the bottom-right corner, each m_crnrSz across; the default 8
 			// gives corner radius 4.
-			p.AddArc(r.Right - m_crnrSz, r.Bottom - m_crnrSz, m_crnrSz, m_crnrSz, (float)0, 
-				(float)90);
-			p.AddArc(r.Left, r.Bottom - m_crnrSz, m_crnrSz, m_crnrSz, (float)90, (float)90);
-			p.AddArc(r.Left, r.Top, m_crnrSz, m_crnrSz, (float)180, (float)90);
-			p.AddArc(r.Right - m_crnrSz, r.Top, m_crnrSz, m_crnrSz, (float)270, (float)90);
+			p.AddArc(r.Right - m_crnrSz, r.Bottom - m_crnrSz, m_crnrSz, m_crnrSz, 0, 90);
+			p.AddArc(r.Left, r.Bottom - m_crnrSz, m_crnrSz, m_crnrSz, 90, 90);
+			p.AddArc(r.Left, r.Top, m_crnrSz, m_crnrSz, 180, 90);
+			p.AddArc(r.Right - m_crnrSz, r.Top, m_crnrSz, m_crnrSz, 270, 90);
 			// The explicit line closes the right edge, which the arc sequence leaves open when the
 			// path ends at the top-right arc.
 			p.AddLine(r.Right, r.Top + m_crnrSz, r.Right, r.Bottom - (m_crnrSz/2));
