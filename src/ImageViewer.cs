@@ -216,9 +216,8 @@ namespace DraleRen.Forms
 				// Wheel zoom steps by 10% each way and stays within minZoom and maxZoom. Unlike
 				// the Zoom property, it leaves the scroll values as they are; the scroll bars are
 				// laid out again.
-				bool v=(e.Delta>=0);
-				if(v==true && e.Delta!=0) zoom*=1.1f;
-				else if(v==false && e.Delta!=0) zoom*=0.9f;
+				if(e.Delta>0) zoom*=1.1f;
+				else if(e.Delta<0) zoom*=0.9f;
 				if(zoom>maxZoom) zoom=maxZoom;
 				if(zoom<minZoom) zoom=minZoom;
 				this.OnResize(EventArgs.Empty);
@@ -266,8 +265,8 @@ namespace DraleRen.Forms
 			// Each cell is 8 pixels wide. The column index moves on by 2 and each pass paints a
 			// pair of cells, with the two colours swapped on odd rows. The clip cuts off whatever
 			// falls past the edge.
-			int xWidth=(int)(r.Width/8)+1;
-			int yHeight=(int)(r.Height/8)+1;
+			int xWidth=r.Width/8+1;
+			int yHeight=r.Height/8+1;
 			SolidBrush b=new SolidBrush(Color.Gainsboro);
 			SolidBrush w=new SolidBrush(Color.White);
 			for(int y=0;y<yHeight;y++)
@@ -324,7 +323,7 @@ namespace DraleRen.Forms
 							// the low byte of the mode is tested against the RGB flags. This
 							// includes the combined ColorChannels | Checkerboard value that the
 							// constructor sets.
-							GetColorChannels(ref bm,(((byte)mode&(byte)RGB.Red)==0)?false:true,(((byte)mode&(byte)RGB.Green)==0)?false:true,(((byte)mode&(byte)RGB.Blue)==0)?false:true);
+							GetColorChannels(ref bm,((byte)mode&(byte)RGB.Red)!=0,((byte)mode&(byte)RGB.Green)!=0,((byte)mode&(byte)RGB.Blue)!=0);
 							break;
 					}
 					g.Transform=m_matrix;
@@ -341,7 +340,7 @@ namespace DraleRen.Forms
 					g.DrawImage(bm,-bm.Width/2,-bm.Height/2);
 					g.DrawRectangle(Pens.Black,img);
 					bm.Dispose();
-					g.Transform=new Matrix();;
+					g.Transform=new Matrix();
 				}
 			}
 			catch
@@ -362,7 +361,7 @@ namespace DraleRen.Forms
 				// height labels show those zoomed sizes.
 				Point[] corner={new Point(-imageSize.Width/2,-imageSize.Height/2)};
 				m_matrix.TransformPoints(corner);
-				System.Drawing.Rectangle imgRect=new Rectangle(corner[0].X,corner[0].Y,(int)(imageSize.Width*zoom),(int)(imageSize.Height*zoom));
+				Rectangle imgRect=new Rectangle(corner[0].X,corner[0].Y,(int)(imageSize.Width*zoom),(int)(imageSize.Height*zoom));
 				SolidBrush curBrush=new SolidBrush(curOverlay);
 				HatchBrush curHatch=new HatchBrush(HatchStyle.ForwardDiagonal,Color.FromArgb(32,curOverlay),Color.FromArgb(64,curOverlay));
 
@@ -447,8 +446,8 @@ namespace DraleRen.Forms
 				unsafe
 				{
 					//get the address of the first pixel
-					byte* pixOld=(byte*)(void*)bmpData.Scan0;
-					byte* pixNew=(byte*)(void*)newData.Scan0;
+					byte* pixOld=(byte*)bmpData.Scan0;
+					byte* pixNew=(byte*)newData.Scan0;
 
 					for(int y=0;y<bmpData.Height;y++)
 					{
@@ -481,7 +480,7 @@ namespace DraleRen.Forms
 				BitmapData bmpData=bmp.LockBits(rect, ImageLockMode.ReadWrite, px);
 
 				//get the address of the first pixel
-				byte* pix=(byte*)(void*)bmpData.Scan0;
+				byte* pix=(byte*)bmpData.Scan0;
 
 				//cycle through pixels in the image
 				for(int y=0;y<bmpData.Height;y++)
@@ -489,7 +488,7 @@ namespace DraleRen.Forms
 					//cycle through the pixels in the current row
 					for(int x=0;x<bmpData.Width;x++)
 					{
-						*(pix+3)=(byte)255;
+						*(pix+3)=255;
 						pix+=4;
 					}
 					//because we are unsafe, we have to increment pointers ourselves
@@ -509,7 +508,7 @@ namespace DraleRen.Forms
 				BitmapData bmpData=bmp.LockBits(rect, ImageLockMode.ReadWrite, px);
 
 				//get the address of the first pixel
-				byte* pix=(byte*)(void*)bmpData.Scan0;
+				byte* pix=(byte*)bmpData.Scan0;
 
 				//cycle through pixels in the image
 				for(int y=0;y<bmpData.Height;y++)
@@ -524,7 +523,7 @@ namespace DraleRen.Forms
 						*(pix++)=a;
 						*(pix++)=a;
 						*(pix++)=a;
-						*(pix++)=(byte)255;
+						*(pix++)=255;
 					}
 					//because we are unsafe, we have to increment pointers ourselves
 				}
@@ -543,7 +542,7 @@ namespace DraleRen.Forms
 				BitmapData bmpData=bmp.LockBits(rect, ImageLockMode.ReadWrite, px);
 
 				//get the address of the first pixel
-				byte* pix=(byte*)(void*)bmpData.Scan0;
+				byte* pix=(byte*)bmpData.Scan0;
 		
 				//cycle through pixels in the image
 				for(int y=0;y<bmpData.Height;y++)
@@ -553,10 +552,10 @@ namespace DraleRen.Forms
 					{
 						// Offsets 0, 1 and 2 hold blue, green and red, so each channel that is off
 						// is set to zero and alpha is forced to opaque.
-						if(!(blue)) *pix=(byte)0;
-						if(!(green)) *(pix+1)=(byte)0;
-						if(!(red)) *(pix+2)=(byte)0;
-						*(pix+3)=(byte)255;
+						if(!(blue)) *pix=0;
+						if(!(green)) *(pix+1)=0;
+						if(!(red)) *(pix+2)=0;
+						*(pix+3)=255;
 						pix+=4;
 					}
 					//because we are unsafe, we have to increment pointers ourselves
