@@ -13,9 +13,6 @@ namespace DraleRen.Forms
 	[DefaultProperty("Text")]
 	public partial class DiagramNode
 	{
-		/// <summary>
-		/// Starts collapsed, so this node's width counts as 1 until Expand succeeds.
-		/// </summary>
 		Point	pos;
 		Size	size;
 		Color	backcolor;
@@ -26,6 +23,9 @@ namespace DraleRen.Forms
 		string	text;
 		string	desc ;
 		
+		/// <summary>
+		/// Starts collapsed, so this node's width counts as 1 until Expand succeeds.
+		/// </summary>
 		bool	expanded = false;
 		/// <summary>
 		/// Root nodes keep depth 0. AddChild sets a child's depth to one more than this node's, but
